@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it adds no behaviour.
+/// </summary>
+public class AdDuplexManager : MonoBehaviour 
+{
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no code of its own.
+/// </summary>
+public class IDStoreKitEventListener : MonoBehaviour {
+}
