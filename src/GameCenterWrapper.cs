@@ -997,7 +997,7 @@ public class GameCenterWrapper : MonoBehaviour
 					
 					// The serialized bytes are decoded as UTF-16 and cut at the first '<', which
 					// drops anything before the XML, such as a byte-order mark.
-					data = System.Text.Encoding.Unicode.GetString(stream.ToArray());
+					data = System.Text.Encoding.UTF8.GetString(stream.ToArray());
 					int index = data.IndexOfAny(new char[] { '<' });
 					if (index > 0)
 						data = data.Remove(0, index);

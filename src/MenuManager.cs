@@ -201,6 +201,7 @@ public class MenuManager : MonoBehaviour
 		{
 			menuWorlds = worldSelector.gameObject.GetComponentsInChildren<MenuWorld>();
 		}
+		if (collectedStars) starsToggle = collectedStars.GetComponent<GuiTogglePlate>();
 
 		currentPressedDelay = pressedDelay;
 		
@@ -2460,7 +2461,7 @@ public class MenuManager : MonoBehaviour
         }
 	}
 
-	private IEnumerator DelayedHideBezel()
+	public IEnumerator DelayedHideBezel()
     {
 		yield return new WaitForSeconds(2.0f);
         EnableInput(true);

@@ -395,6 +395,10 @@ public class MenuSlider : GuiComponent {
 		MenuManager.instance.UnlockWorld();
 	}
 
+	private void DelayedUnlockEndless() {
+		MenuManager.instance.UnlockEndless();
+	}
+
 	private void DelayedUnlockWorlds() {
 		MenuManager.instance.UnlockAllSequence();
 	}

@@ -33,13 +33,14 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Clone(original, position, rotation); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		internal static T[] FindObjectsOfType<T>()
+		public static T[] FindObjectsOfType<T>()
 		{
 			List<T> found = new List<T>();
-			foreach (GameObject go in EngineHost.objects)
+			foreach (GameObject go in EngineHost.objects.ToArray())
 				if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
 			return found.ToArray();
 		}
+		public static Object[] FindObjectsOfType(Type type) { return Array.FindAll(FindObjectsOfType<Component>(), type.IsInstanceOfType); }
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in EngineHost.objects)
@@ -193,7 +194,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
-		internal T GetComponentInParent<T>()
+		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 				if (t.GetComponent<T>() is T found && found != null) return found;

@@ -175,6 +175,12 @@ namespace UnityEngine
 			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 		}
 
+		public static float SmoothStep(float from, float to, float t)
+		{
+			t = Clamp01(t);
+			return Lerp(from, to, t * t * (3f - 2f * t));
+		}
+
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);

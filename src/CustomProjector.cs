@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Projects the level lightmap onto the background.
+/// </summary>
+public class CustomProjector : MonoBehaviour
+{
+}

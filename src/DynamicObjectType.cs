@@ -1,0 +1,1 @@
+public enum DynamicObjectType { Can, Ball }
