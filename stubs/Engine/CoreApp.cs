@@ -78,6 +78,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
+		public override string ToString() { return text; }
 	}
 
 	/// <summary>Reads the project's data folder (Resources/ beside the program): text files as TextAsset, pictures as Texture2D.</summary>
