@@ -104,8 +104,8 @@ public static class Scenes
 		GameSettings gs = settings.AddComponent<GameSettings>();
 		gs.worlds = new[]
 		{
-			new WorldName { sceneName = World, fullNameID = "WORLD_1", levelName = "w1", levelNum = 1, saveIdx = 1 },
-			new WorldName { sceneName = World, fullNameID = "WORLD_2", levelName = "w1", levelNum = 2, saveIdx = 2, unlockWorld = 30 },
+			new WorldName { sceneName = World, fullNameID = "ID_WORLD_01", levelName = "w1", levelNum = 1, saveIdx = 1 },
+			new WorldName { sceneName = World, fullNameID = "ID_WORLD_02", levelName = "w1", levelNum = 2, saveIdx = 2, unlockWorld = 30 },
 			new WorldName { enabled = false, saveIdx = 3 },
 		};
 		gs.finalWorld = 2;
@@ -154,6 +154,8 @@ public static class Scenes
 			MenuSlider menuSlider = menu.gameObject.AddComponent<MenuSlider>();
 			menuSlider.guiCamera = cam.gameObject;
 			menuSlider.homeIcon = home;
+			menu.gameObject.AddComponent<BoxCollider>().size = new Vector3(60f, 10f, 0.1f);
+			menu.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 1f);
 		}
 
 		Button("Play", main.transform, 0f, 0f, ButtonType.Play, worlds);
@@ -173,9 +175,8 @@ public static class Scenes
 
 		worlds.previousMenu = main;
 		worlds.backButton = Button("Back", worlds.transform, -4f, -3f, ButtonType.Back, main);
-		worlds.gameObject.AddComponent<BoxCollider>().size = new Vector3(60f, 10f, 0.1f);
-		worlds.GetComponent<BoxCollider>().center = new Vector3(0f, 0f, 1f);
 		MenuSlider slider = worlds.slider = worlds.GetComponent<MenuSlider>();
+		PadlockDestroyed padlock = Prefab<PadlockDestroyed>("PadlockDestroyed");
 		slider.step = 8f;
 		slider.range = slider.step;
 		slider.worldList = new MenuWorld[2];
@@ -183,6 +184,8 @@ public static class Scenes
 		for (int w = 0; w < 2; w++)
 		{
 			MenuWorld world = slider.worldList[w] = Add<MenuWorld>("World" + (w + 1), worlds.transform, w * slider.step);
+			world.padlock = Make("Padlock", world.transform);
+			world.padlockPrefab = padlock;
 			world.buttons = new[] { Button("Enter", world.transform, 0f, 0f, ButtonType.World, levels, w + 1), Button("Endless", world.transform, 0f, -2f, ButtonType.Classic, null, w + 1) };
 			GuiDot dot = slider.dots[w] = Button("Dot" + (w + 1), worlds.transform, w - 0.5f, -3f, ButtonType.Dot, null, w + 1).gameObject.AddComponent<GuiDot>();
 			dot.icon = Plane(Make("Icon", dot.transform));
@@ -193,7 +196,7 @@ public static class Scenes
 		levels.backButton = Button("Back", levels.transform, -4f, -3f, ButtonType.Back, worlds);
 		for (int l = 0; l < 20; l++)
 		{
-			MenuButton button = Button("Level" + (l + 1), levels.transform, (l % 5) * 1.6f - 3.2f, 2f - (l / 5) * 1.2f, ButtonType.Level, null, l);
+			MenuButton button = Button("Level" + (l + 1), levels.transform, (l % 5) * 1.6f - 3.2f, 2f - (l / 5) * 1.2f, ButtonType.Level, null, l + 1);
 			MenuLevel level = button.gameObject.AddComponent<MenuLevel>();
 			level.stars = new[] { Make("Star1", button.transform), Make("Star2", button.transform), Make("Star3", button.transform) };
 			level.scoreText = Text("Score", button.transform);
@@ -205,32 +208,60 @@ public static class Scenes
 	{
 		Camera cam = MainCamera("Camera");
 		Fader(cam.transform);
-		cam.gameObject.AddComponent<CameraControl>();
-		GameObject level = Make("Level");
-		level.AddComponent<GameStatusSingleplayer>();
+		cam.gameObject.AddComponent<CameraControl>().blurAnim = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		cam.gameObject.AddComponent<RenderLayers>();
+		Add<BloomRenderer>("Bloom");
+		GameObject level = Make("Game");
+		GameStatusSingleplayer status = level.AddComponent<GameStatusSingleplayer>();
+		Ball ball = Prefab<Ball>("Ball");
+		ball.gameObject.layer = LayerMask.NameToLayer("Balls");
+		ball.gameObject.AddComponent<SphereCollider>();
+		ball.gameObject.AddComponent<Rigidbody>().useGravity = false;
+		ball.gameObject.AddComponent<DynamicObject>().type = DynamicObjectType.Ball;
+		status.ballPrefabs = new[] { ball.gameObject };
 		level.AddComponent<LevelSpawner>();
-		level.AddComponent<LightManager>();
+
+		LightManager lights = Add<LightManager>("Lights");
+		lights.ballsSpecularLight = Add<Light>("Specular", lights.transform);
+		lights.shadowProjector = Add<ShadowProjector>("Shadow", lights.transform);
+		Transform setups = Make("LightSetups", lights.transform).transform;
+		lights.defaultSetup = Add<LightSetup>("Day", setups);
+		Add<LightSetup>("Night", setups).ambientColor = Color.blue;
+		lights.lightAnimSave = new LightAnimSave[20];
+		for (int i = 0; i < 20; i++)
+			lights.lightAnimSave[i] = new LightAnimSave { animPath = "Blend", animTime = 4f, wrapMode = WrapMode.PingPong, primaryLightSetupID = "Day", secondaryLightSetupID = "Night" };
+
+		ShootArea shoot = Add<ShootArea>("ShootArea", null, 0f, -1f);
+		shoot.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 30f);
+		shoot.GetComponent<BoxCollider>().isTrigger = true;
+		shoot.leftBarrier = Make("Left", shoot.transform, -5f);
+		shoot.rightBarrier = Make("Right", shoot.transform, 5f);
+		shoot.ballSpawnPoint = Make("Spawn", shoot.transform, -1f, 0f, -2f);
 	}
 
 	static void Gui()
 	{
-		Camera cam = Add<Camera>("GuiCamera", null, 0f, 100f);
+		Camera cam = Add<Camera>("GuiCamera", Make("GuiPivot").transform, 0f, 0f);
+		cam.transform.localPosition = new Vector3(0f, 0f, -10f);
 		cam.gameObject.AddComponent<CameraAnimator>();
 		MenuManager mm = Make("GUI").AddComponent<MenuManager>();
 		mm.guiCamera = cam.gameObject;
 		mm.touchFX = TouchFx();
-		mm.cameraSpringAnim = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-		mm.scoreText = Text("Score", mm.transform);
+		mm.cameraSpringAnim = new AnimationCurve(new UnityEngine.Keyframe(0f, 0f), new UnityEngine.Keyframe(0.3f, 1f), new UnityEngine.Keyframe(1f, 0f));
+		mm.scoreText = Text("Score", Make("ScorePlate", Make("ScorePivot", mm.transform).transform).transform);
 		mm.scoreTextGlow = Text("ScoreGlow", mm.transform);
+		mm.scoreToBeatPivot = Make("ScoreToBeat", mm.transform);
 		Transform menus = Make("Menus", mm.transform).transform;
-		MenuObject main = mm.mainMenu = mm.currentMenu = MenuPage("Main", menus, MenuType.GUIMain, 0f, 100f);
-		MenuObject pause = MenuPage("Pause", menus, MenuType.GUIPause, 10f, 100f);
-		MenuObject success = MenuPage("Success", menus, MenuType.GUISuccess, 20f, 100f);
-		MenuObject failed = MenuPage("Failed", menus, MenuType.GUIFailed, 30f, 100f);
-		MenuObject tutorial = MenuPage("Tutorial", menus, MenuType.GUITutorial, 40f, 100f);
+		MenuObject main = mm.mainMenu = mm.currentMenu = MenuPage("Main", menus, MenuType.GUIMain, 100f);
+		MenuObject pause = MenuPage("Pause", menus, MenuType.GUIPause, 100f);
+		MenuObject success = MenuPage("Success", menus, MenuType.GUISuccess, 120f);
+		MenuObject failed = MenuPage("Failed", menus, MenuType.GUIFailed, 130f);
+		MenuObject tutorial = MenuPage("Tutorial", menus, MenuType.GUITutorial, 140f);
+		MenuObject balls = mm.ballSelector = MenuPage("Balls", menus, MenuType.GUIBalls, 150f);
 		success.tag = "success"; failed.tag = "failed"; tutorial.tag = "tutorial";
-		main.gameObject.AddComponent<GuiPause>();
+		success.previousMenu = failed.previousMenu = tutorial.previousMenu = main;
 		Button("Pause", main.transform, 4f, 3f, ButtonType.Pause, pause);
+		Button("Balls", main.transform, -4f, 3f, ButtonType.Show, balls);
 		pause.previousMenu = main;
 		pause.gameObject.AddComponent<GuiPause>();
 		pause.backButton = Button("Resume", pause.transform, 0f, 1f, ButtonType.Back, main);
@@ -240,16 +271,23 @@ public static class Scenes
 		Button("Next", success.transform, 0f, 1f, ButtonType.Next);
 		Button("Restart", success.transform, 0f, 0f, ButtonType.Restart);
 		Button("Quit", success.transform, 0f, -1f, ButtonType.Quit);
-		failed.gameObject.AddComponent<GuiFailed>();
+		failed.gameObject.AddComponent<GuiFailed>().plate = Make("Plate", failed.transform);
+		failed.GetComponent<GuiFailed>().plate.AddComponent<Animation>();
 		Button("Restart", failed.transform, 0f, 0f, ButtonType.Restart);
 		Button("Quit", failed.transform, 0f, -1f, ButtonType.Quit);
 		tutorial.backButton = Button("Back", tutorial.transform, 0f, 0f, ButtonType.Back, main);
+		balls.previousMenu = main;
+		balls.backButton = Button("Back", balls.transform, -4f, -3f, ButtonType.Back, main);
+		Button("Upgrade", balls.transform, 0f, 1f, ButtonType.UpgradeBall);
+		Button("Skip", balls.transform, 0f, 0f, ButtonType.SkipLevel);
+		Button("Powerup", balls.transform, 0f, -1f, ButtonType.Powerup);
 	}
 
-	/// <summary>A stage: three cans on a shelf.</summary>
+	/// <summary>A stage: three cans in a row; its root is "Level", which the spawner clears on a restart.</summary>
 	static void Stage()
 	{
-		GameObject stage = Make("Stage");
+		GameObject stage = Make("Level");
+		stage.AddComponent<LevelConfig>();
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject can = Make("Can" + i, stage.transform, i - 1f, 0f, 5f);

@@ -205,6 +205,7 @@ namespace UnityEngine
 					}
 					else
 					{
+						Bounce(ra, rb, (b.bounds.center - a.bounds.center).normalized);
 						a.gameObject.SendMessage("OnCollisionEnter", MakeCollision(a, b), SendMessageOptions.DontRequireReceiver);
 						b.gameObject.SendMessage("OnCollisionEnter", MakeCollision(b, a), SendMessageOptions.DontRequireReceiver);
 					}
@@ -216,6 +217,16 @@ namespace UnityEngine
 					b.gameObject.SendMessage("OnTriggerExit", a, SendMessageOptions.DontRequireReceiver);
 				}
 			s_Touching = now;
+		}
+
+		// Two free bodies that meet trade their speed along the line between them, as an elastic hit does.
+		static void Bounce(Rigidbody ra, Rigidbody rb, Vector3 n)
+		{
+			if (ra == null || rb == null || ra.isKinematic || rb.isKinematic) return;
+			float va = Vector3.Dot(ra.velocity, n), vb = Vector3.Dot(rb.velocity, n), m = ra.mass + rb.mass;
+			if (va <= vb) return;
+			ra.velocity += n * ((va * (ra.mass - rb.mass) + 2f * rb.mass * vb) / m - va);
+			rb.velocity += n * ((vb * (rb.mass - ra.mass) + 2f * ra.mass * va) / m - vb);
 		}
 
 		// Collision as seen from self: the other collider, their relative velocity and the impulse that stops it.

@@ -263,6 +263,7 @@ namespace UnityEngine
 		}
 	}
 
+	[Serializable]
 	public class AnimationCurve
 	{
 		readonly List<Keyframe> m_Keys = new List<Keyframe>();
