@@ -131,6 +131,9 @@ public static class Scenes
 		mm.guiCamera = cam.gameObject;
 		mm.cameraFX = fx;
 		mm.touchFX = TouchFx();
+		mm.audio.clip = new AudioClip { name = "Music", length = 120f };
+		mm.pressedSfx = new AudioClip { name = "Pressed" };
+		mm.lockedSfx = new AudioClip { name = "Locked" };
 		mm.cameraSpringAnim = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		mm.collectedStars = Text("CollectedStars", mm.transform);
 		mm.collectedStars.gameObject.AddComponent<GuiTogglePlate>();
@@ -247,6 +250,7 @@ public static class Scenes
 		MenuManager mm = Make("GUI").AddComponent<MenuManager>();
 		mm.guiCamera = cam.gameObject;
 		mm.touchFX = TouchFx();
+		mm.pressedSfx = new AudioClip { name = "Pressed" };
 		mm.cameraSpringAnim = new AnimationCurve(new UnityEngine.Keyframe(0f, 0f), new UnityEngine.Keyframe(0.3f, 1f), new UnityEngine.Keyframe(1f, 0f));
 		mm.scoreText = Text("Score", Make("ScorePlate", Make("ScorePivot", mm.transform).transform).transform);
 		mm.scoreTextGlow = Text("ScoreGlow", mm.transform);
