@@ -134,6 +134,7 @@ public static class Scenes
 		mm.audio.clip = new AudioClip { name = "Music", length = 120f };
 		mm.pressedSfx = new AudioClip { name = "Pressed" };
 		mm.lockedSfx = new AudioClip { name = "Locked" };
+		mm.swapScreenSfx = new AudioClip { name = "Swap" };
 		mm.cameraSpringAnim = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 		mm.collectedStars = Text("CollectedStars", mm.transform);
 		mm.collectedStars.gameObject.AddComponent<GuiTogglePlate>();
@@ -174,7 +175,9 @@ public static class Scenes
 		Button("Cloud", options.transform, 2f, 1f, ButtonType.None).gameObject.AddComponent<MenuOption>().type = OptionType.iCloud;
 		Button("Language", options.transform, 0f, -1f, ButtonType.SwitchLanguage);
 		mm.resetButton = Button("Restart", options.transform, 2f, -1f, ButtonType.Restart);
-		mm.credits = Add<MenuScroll>("Credits", options.transform, 6f, 0f).gameObject;
+		MenuScroll credits = Add<MenuScroll>("Credits", options.transform, 6f, 0f);
+		credits.scrollCollider = credits.gameObject.AddComponent<BoxCollider>();
+		mm.credits = credits.gameObject;
 
 		worlds.previousMenu = main;
 		worlds.backButton = Button("Back", worlds.transform, -4f, -3f, ButtonType.Back, main);
@@ -229,7 +232,11 @@ public static class Scenes
 		lights.shadowProjector = Add<ShadowProjector>("Shadow", lights.transform);
 		Transform setups = Make("LightSetups", lights.transform).transform;
 		lights.defaultSetup = Add<LightSetup>("Day", setups);
-		Add<LightSetup>("Night", setups).ambientColor = Color.blue;
+		lights.defaultSetup.coefficients = new[] { 1f, 1f };
+		LightSetup night = Add<LightSetup>("Night", setups);
+		night.ambientColor = Color.blue;
+		night.coefficients = new[] { 0f, 0f };
+		LightmapSettings.lightProbes = new LightProbes { coefficients = new float[2] };
 		lights.lightAnimSave = new LightAnimSave[20];
 		for (int i = 0; i < 20; i++)
 			lights.lightAnimSave[i] = new LightAnimSave { animPath = "Blend", animTime = 4f, wrapMode = WrapMode.PingPong, primaryLightSetupID = "Day", secondaryLightSetupID = "Night" };

@@ -995,7 +995,7 @@ public class GameCenterWrapper : MonoBehaviour
 				{
 					serializer.Serialize(stream, value);
 					
-					// The serialized bytes are decoded as UTF-16 and cut at the first '<', which
+					// The serialized bytes are decoded as UTF-8 and cut at the first '<', which
 					// drops anything before the XML, such as a byte-order mark.
 					data = System.Text.Encoding.UTF8.GetString(stream.ToArray());
 					int index = data.IndexOfAny(new char[] { '<' });

@@ -204,6 +204,11 @@ public class GameStatusSingleplayer : MonoBehaviour
 		{
 			MenuManager.instance.SwitchToMenu(menu);
 		}
+		else
+		{
+			// a restart from a menu that already went back to the main one: the touch comes back here
+			MenuManager.instance.EnableInput(true);
+		}
 
 		if (!tutorial)
 		{

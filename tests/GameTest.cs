@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,10 +13,31 @@ public abstract class GameTest : IDisposable
 {
 	readonly string m_folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+	// The game's static fields as a new process starts with them: every test starts as a fresh run of the game.
+	static readonly Dictionary<FieldInfo, object> s_statics = new Dictionary<FieldInfo, object>();
+
+	static GameTest()
+	{
+		foreach (Type type in typeof(MenuManager).Assembly.GetTypes())
+		{
+			if (type.IsGenericTypeDefinition) continue;
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) s_statics[f] = f.GetValue(null);
+		}
+	}
+
 	protected GameTest()
 	{
-		EngineHost.Reset();
 		Application.persistentDataPath = m_folder;
+		NewRun();
+	}
+
+	/// <summary>Ends this run of the game and starts a new one on the same save, as quitting and starting again does.</summary>
+	protected static void NewRun()
+	{
+		EngineHost.Reset();
+		foreach (var pair in s_statics) pair.Key.SetValue(null, pair.Value);
 		Scenes.Register();
 	}
 

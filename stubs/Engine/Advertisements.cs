@@ -13,6 +13,9 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
+		// TEST ONLY: the result a show reports, set by a test's own call; nothing in the game sets it.
+		public static ShowResult testOnlyShowResult = ShowResult.Finished;
+
 		public static bool isInitialized { get; private set; }
 
 		public static void Initialize(string appId, bool testMode = false) { isInitialized = true; }
@@ -22,7 +25,7 @@ namespace UnityEngine.Advertisements
 		public static void Show(string zoneId = null, ShowOptions options = null)
 		{
 			if (options != null && options.resultCallback != null)
-				options.resultCallback(ShowResult.Finished);
+				options.resultCallback(testOnlyShowResult);
 		}
 	}
 }

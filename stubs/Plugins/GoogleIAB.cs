@@ -14,6 +14,9 @@ public static class GoogleIAB
 	// TEST ONLY: set by a test's own call to make purchaseProduct succeed; nothing in the game sets it.
 	public static bool testOnlyPurchaseSucceeds;
 
+	// TEST ONLY: switches purchases back to unpaid and forgets what was bought, so the next test starts on a new account.
+	public static void testOnlyReset() { testOnlyPurchaseSucceeds = false; s_owned.Clear(); }
+
 	static readonly List<GooglePurchase> s_owned = new List<GooglePurchase>();
 
 	public static void init(string publicKey) { GoogleIABManager.RaiseBillingSupported(); }

@@ -125,14 +125,15 @@ public static class PlayGameServices
 
 	public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalWindow)
 	{
-		if (!s_signedIn) { GPGManager.RaiseLoadScoresFailed(leaderboardId, "not signed in"); return; }
+		if (!s_signedIn) { AdPlayer.PlayNextFrame(() => GPGManager.RaiseLoadScoresFailed(leaderboardId, "not signed in")); return; }
 		List<GPGScore> scores = new List<GPGScore>();
 		Dictionary<string, GPGScore> board;
 		if (s_boards.TryGetValue(leaderboardId, out board))
 			foreach (GPGScore s in board.Values)
 				scores.Add(new GPGScore { playerId = s.playerId, displayName = s.displayName, value = s.value });
 		scores.Sort((a, b) => b.value.CompareTo(a.value));
-		GPGManager.RaiseLoadScoresSucceeded(scores);
+		// Answers on the next frame: the caller moves on to the next board only after its request returns.
+		AdPlayer.PlayNextFrame(() => GPGManager.RaiseLoadScoresSucceeded(scores));
 	}
 
 	public static void saveSnapshot(string snapshotName, bool createIfMissing, byte[] data, string description, GPGSnapshotConflictPolicy conflictPolicy)

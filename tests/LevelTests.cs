@@ -1,0 +1,242 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : GameTest
+{
+	// the game's statics start over as in a fresh process (Loader's first load, unlock flags, game mode)
+	static GameStatusSingleplayer Status { get { return GameStatusSingleplayer.instance; } }
+	static int Balls { get { return Object.FindObjectsOfType<Ball>().Length; } }
+
+	static void ToLevels()
+	{
+		Boot();
+		Tap("MenuManager/Menus/Main/Play");
+		Tap("MenuManager/Menus/Worlds/World1/Enter");
+	}
+
+	static void EnterLevel1()
+	{
+		ToLevels();
+		Tap("MenuManager/Menus/Levels/Level1");
+		Run(4f);
+	}
+
+	static MenuButton AddButton(string menu, string name, ButtonType type)
+	{
+		GameObject go = Scenes.Make(name, GameObject.Find("GUI/Menus/" + menu).transform, 3f, -2f);
+		go.layer = LayerMask.NameToLayer("GUI");
+		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.2f);
+		MenuButton button = go.AddComponent<MenuButton>();
+		button.buttonType = type;
+		return button;
+	}
+
+	[Fact]
+	public void LevelButtonLoadsTheWorldTheGuiAndTheNamedStageThenStartsIt()
+	{
+		string stage = null;
+		EngineHost.RegisterScene("w1_01", () =>
+		{
+			stage = "w1_01";
+			Scenes.Make("Level").AddComponent<LevelConfig>().balls = 1;
+		});
+		ToLevels();
+		Tap("MenuManager/Menus/Levels/Level1");
+		Run(4f);
+		Assert.Equal("World1", Loading.loadLevel);
+		Assert.Equal("World1", Application.loadedLevelName);
+		Assert.Equal("w1_01", stage);
+		Assert.True(MenuManager.isGame);
+		Assert.Equal("Success", Status.guiSuccess.name);
+		Assert.Equal("Failed", Status.guiFailed.name);
+		Assert.Equal("Tutorial", Status.guiTutorial.name);
+		Assert.Same(MenuManager.instance.scoreText, Status.scoreText);
+		Assert.False(Loading.instance);
+		Assert.False(GameStatusSingleplayer.isLoading);
+		Assert.Equal(1, Balls);
+		Assert.Same(Object.FindObjectOfType<Ball>(), Status.selectedBall);
+		Assert.True(LightManager.instance.LightmapLerp < 1f);
+	}
+
+	[Fact]
+	public void PauseBlursAndFreezesResumeLetsGoRestartAndQuit()
+	{
+		EnterLevel1();
+		Rigidbody can = GameObject.Find("Level/Can0").rigidbody;
+		Tap("GUI/Menus/Main/Pause");
+		Assert.True(Status.IsPaused());
+		Assert.Equal("Pause", MenuManager.instance.currentMenu.name);
+		Assert.True(CameraControl.instance.blurShow);
+		Assert.True(can.isKinematic);
+		Tap("GUI/Menus/Pause/Resume");
+		Assert.False(Status.IsPaused());
+		Assert.False(CameraControl.instance.blurShow);
+		Assert.False(can.isKinematic);
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.True(MenuManager.instance.IsInputEnabled());
+
+		Object.FindObjectOfType<Ball>().transform.position = Vector3.one * 50f;
+		Tap("GUI/Menus/Main/Pause");
+		Tap("GUI/Menus/Pause/Restart");
+		Run(4f);
+		Assert.False(Status.IsPaused());
+		Assert.False(CameraControl.instance.blurShow);
+		Assert.Equal(3, Balls);
+		Assert.DoesNotContain(Object.FindObjectsOfType<Ball>(), b => b.transform.position == Vector3.one * 50f);
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.True(MenuManager.instance.IsInputEnabled());
+
+		Tap("GUI/Menus/Main/Pause");
+		Assert.True(Status.IsPaused());
+		Tap("GUI/Menus/Pause/Quit");
+		Run(4f);
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.False(MenuManager.isGame);
+	}
+
+	[Fact]
+	public void FailedRestartsSuccessSavesSharesAndGoesToTheNextLevel()
+	{
+		EnterLevel1();
+		int cans = GameSettings.instance.cansTotal;
+		Program.ThrowBalls(false);
+		Assert.Equal("Failed", MenuManager.instance.currentMenu.name);
+		Assert.Equal(0, GameSettings.instance.GetLevelStars(0));
+		Tap("GUI/Menus/Failed/Restart");
+		Run(4f);
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.Equal(3, Balls);
+
+		Program.ThrowBalls(true);
+		Assert.Equal("Success", MenuManager.instance.currentMenu.name);
+		Assert.Equal(300, GameSettings.instance.GetLevelScore(0));
+		Assert.Equal(3, GameSettings.instance.GetLevelStars(0));
+		Assert.Equal(cans + 3, GameSettings.instance.cansTotal);
+		Assert.False(GuiSuccess.unlocked);
+
+		AddButton("Success", "Share", ButtonType.Share);
+		Run(0.1f);
+		Tap("GUI/Menus/Success/Share");
+		Run(2f);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "CK3_score.jpg")));
+
+		Tap("GUI/Menus/Success/Next");
+		Run(4f);
+		Assert.Equal(1, GameSettings.instance.selectedLevel);
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.Equal(3, Balls);
+		Assert.Equal(0, Status.GetScore());
+	}
+
+	[Fact]
+	public void WinningThatUnlocksAWorldShowsTheCongratulationsPlateOnTheWayOut()
+	{
+		EnterLevel1();
+		GameSettings.instance.worlds[1].unlockWorld = 3;
+		MenuManager mm = MenuManager.instance;
+		mm.menuShadowProjector = Scenes.Make("MenuShadow");
+		MenuObject plate = mm.congratulationsMenu = Scenes.Make("Congratulations", GameObject.Find("GUI/Menus").transform, 160f).AddComponent<MenuObject>();
+		plate.menuType = MenuType.GUIUnlocked;
+		plate.pivots = new GameObject[0];
+		GuiCongratulations congrats = plate.gameObject.AddComponent<GuiCongratulations>();
+		congrats.unlockWorld = Scenes.Make("UnlockWorld", plate.transform);
+		congrats.unlockEndless = Scenes.Make("UnlockEndless", plate.transform);
+		congrats.pivot = Scenes.Make("Pivot", plate.transform);
+		congrats.pivot.AddComponent<Animation>();
+		congrats.worldIcon = congrats.unlockWorld.AddComponent<MeshRenderer>();
+		congrats.unlockWorldNameText = Scenes.Make("Name", plate.transform).AddComponent<TextMesh>();
+		GameObject crowd = Scenes.Make("Crowd", plate.transform);
+		crowd.SetActive(false);
+		congrats._AudienceHappy = crowd.AddComponent<CustomAudioSource>();
+		AudioClip cheer = new AudioClip { name = "Cheer" };
+		congrats._AudienceHappy.data = new CustomAudioSourceData { clips = new[] { cheer } };
+		crowd.SetActive(true);
+		Run(0.1f);
+		AddButton("Congratulations", "Back", ButtonType.Back).transform.localPosition = Vector3.zero;
+
+		Program.ThrowBalls(true);
+		Assert.Equal(2, Status.unlockedWorld);
+		Assert.Equal(2, MenuManager.WorldUnlock);
+		Assert.True(GuiSuccess.unlocked);
+		Tap("GUI/Menus/Success/Quit");
+		Run(1f);
+		Assert.Same(plate, mm.currentMenu);
+		Assert.True(congrats.unlockWorld.activeSelf);
+		Assert.False(congrats.unlockEndless.activeSelf);
+		Assert.Contains(cheer, AudioSource.played);
+		Assert.Equal(GameSettings.instance.GetFullName(1), congrats.unlockWorldNameText.text);
+		Tap("GUI/Menus/Congratulations/Back");
+		Run(4f);
+		Assert.Equal("Menu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void EndlessGameOpensOnTheTutorialWhoseBackCreatesTheBalls()
+	{
+		EngineHost.RegisterScene("w1_01", () =>
+		{
+			LevelConfig config = Scenes.Make("Level").AddComponent<LevelConfig>();
+			config.showTurorial = true;
+			config.balls = 2;
+		});
+		Boot();
+		GameSettings.instance.enableTutorials = true;
+		GameSettings.instance.worldSettings[0].unlockedEndless = true;
+		Tap("MenuManager/Menus/Main/Play");
+		Tap("MenuManager/Menus/Worlds/World1/Endless");
+		Run(4f);
+		Assert.Equal(GameMode.Classic, GameStatusSingleplayer.gameMode);
+		Assert.Equal(0, GameSettings.instance.selectedLevel);
+		Assert.Equal("Tutorial", MenuManager.instance.currentMenu.name);
+		Assert.Equal(0, Balls);
+		Tap("GUI/Menus/Tutorial/Back");
+		Run(1f);
+		Assert.Equal(2, Balls);
+		Assert.False(Status.IsPaused());
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+	}
+
+	[Fact]
+	public void BallShopSellsUpgradesSkipsAndPowerUpsForCans()
+	{
+		EnterLevel1();
+		GameSettings gs = GameSettings.instance;
+		GameObject big = Object.Instantiate(Status.ballPrefabs[0]) as GameObject;
+		big.transform.parent = Status.ballPrefabs[0].transform.parent;
+		Status.ballPowerups = new[] { new ShopItem { cost = 100, prefab = big } };
+		Run(0.1f);
+		gs.cansTotal = 1000;
+		Tap("GUI/Menus/Main/Balls");
+		Tap("GUI/Menus/Balls/Upgrade");
+		Assert.Equal(1, gs.ballsLevel);
+		Assert.Equal(500, gs.cansTotal);
+		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+
+		gs.ballsLevel = 4;
+		Tap("GUI/Menus/Main/Balls");
+		Tap("GUI/Menus/Balls/Upgrade");
+		Assert.Equal(4, gs.ballsLevel);
+		Assert.Equal(500, gs.cansTotal);
+
+		Ball old = Status.selectedBall;
+		Tap("GUI/Menus/Main/Balls");
+		Tap("GUI/Menus/Balls/Powerup");
+		Assert.Equal(400, gs.cansTotal);
+		Assert.False(old);
+		Assert.NotSame(old, Status.selectedBall);
+		Assert.Equal(3, Balls);
+
+		gs.cansTotal = 40;
+		Tap("GUI/Menus/Main/Balls");
+		Tap("GUI/Menus/Balls/Skip");
+		Run(3f);
+		Assert.Equal(0, gs.selectedLevel);
+		Assert.Equal(40, gs.cansTotal);
+		gs.cansTotal = 60;
+		Tap("GUI/Menus/Balls/Skip");
+		Run(5f);
+		Assert.Equal(10, gs.cansTotal);
+		Assert.Equal(1, gs.selectedLevel);
+	}
+}
