@@ -44,7 +44,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
-		Directory.Delete(m_folder, true);
+		if (Directory.Exists(m_folder)) Directory.Delete(m_folder, true);
 	}
 
 	/// <summary>Loads the first scene and runs until the menu has started.</summary>

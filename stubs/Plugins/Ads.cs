@@ -3,20 +3,20 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Runs an ad's end on the next frame, after the caller has returned from starting it.
-class AdPlayer : MonoBehaviour
+// Runs a plug-in's answer on the next frame, after the caller has returned from its request.
+class NextFrame : MonoBehaviour
 {
-	static AdPlayer s_player;
+	static NextFrame s_player;
 	static readonly List<Action> s_pending = new List<Action>();
 
-	public static void PlayNextFrame(Action end)
+	public static void Run(Action end)
 	{
 		s_pending.Add(end);
 		if (!s_player)
 		{
-			GameObject go = new GameObject("AdPlayer");
+			GameObject go = new GameObject("NextFrame");
 			DontDestroyOnLoad(go);
-			s_player = go.AddComponent<AdPlayer>();
+			s_player = go.AddComponent<NextFrame>();
 		}
 	}
 
@@ -45,7 +45,7 @@ public static class Vungle
 	public static void playAdWithOptions(Dictionary<string, object> options)
 	{
 		Debug.Log("[Vungle] ad playing");
-		AdPlayer.PlayNextFrame(() =>
+		NextFrame.Run(() =>
 		{
 			onAdStartedEvent?.Invoke();
 			onAdViewedEvent?.Invoke(AdLength, AdLength);
@@ -78,7 +78,7 @@ public static class ChartboostAndroid
 	{
 		s_cachedVideos.Remove(location);
 		Debug.Log("[Chartboost] rewarded video playing at " + location);
-		AdPlayer.PlayNextFrame(() =>
+		NextFrame.Run(() =>
 		{
 			ChartboostAndroidManager.RaiseDidCompleteRewardedVideo(Reward);
 			ChartboostAndroidManager.RaiseDidFinishRewardedVideo(location, "closed");

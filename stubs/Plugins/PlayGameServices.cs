@@ -125,7 +125,7 @@ public static class PlayGameServices
 
 	public static void loadScoresForLeaderboard(string leaderboardId, GPGLeaderboardTimeScope timeScope, bool isSocial, bool personalWindow)
 	{
-		if (!s_signedIn) { AdPlayer.PlayNextFrame(() => GPGManager.RaiseLoadScoresFailed(leaderboardId, "not signed in")); return; }
+		if (!s_signedIn) { NextFrame.Run(() => GPGManager.RaiseLoadScoresFailed(leaderboardId, "not signed in")); return; }
 		List<GPGScore> scores = new List<GPGScore>();
 		Dictionary<string, GPGScore> board;
 		if (s_boards.TryGetValue(leaderboardId, out board))
@@ -133,7 +133,7 @@ public static class PlayGameServices
 				scores.Add(new GPGScore { playerId = s.playerId, displayName = s.displayName, value = s.value });
 		scores.Sort((a, b) => b.value.CompareTo(a.value));
 		// Answers on the next frame: the caller moves on to the next board only after its request returns.
-		AdPlayer.PlayNextFrame(() => GPGManager.RaiseLoadScoresSucceeded(scores));
+		NextFrame.Run(() => GPGManager.RaiseLoadScoresSucceeded(scores));
 	}
 
 	public static void saveSnapshot(string snapshotName, bool createIfMissing, byte[] data, string description, GPGSnapshotConflictPolicy conflictPolicy)
