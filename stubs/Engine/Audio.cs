@@ -30,7 +30,6 @@ namespace UnityEngine
 			played.Add(clip);
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { played.Add(clip); }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
 

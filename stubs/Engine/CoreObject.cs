@@ -247,11 +247,8 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string method, object value = null)
 		{
 			MethodInfo m = EngineHost.Method(GetType(), method);
-			Coroutine co = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
-			co.method = method;
-			return co;
+			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
 		}
-		public void StopCoroutine(string method) { coroutines.RemoveAll(c => c.method == method); }
 		public void StopAllCoroutines() { coroutines.Clear(); }
 
 		public static void print(object message) { Debug.Log(message); }
@@ -284,8 +281,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Transform Find(string path)
@@ -318,7 +313,6 @@ namespace UnityEngine
 			set { localRotation = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_parent != null ? Vector3.Scale(m_parent.lossyScale, localScale) : localScale; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -334,7 +328,6 @@ namespace UnityEngine
 			Vector3 q = Quaternion.Inverse(localRotation) * ((m_parent != null ? m_parent.InverseTransformPoint(p) : p) - localPosition);
 			return new Vector3(q.x / localScale.x, q.y / localScale.y, q.z / localScale.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
 		{
@@ -342,8 +335,5 @@ namespace UnityEngine
 			else rotation = Quaternion.Euler(eulers) * rotation;
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 v, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(v) : v; }
-		public void LookAt(Transform target) { LookAt(target.position); }
-		public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position, Vector3.up); }
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float depth;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
