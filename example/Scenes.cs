@@ -166,7 +166,8 @@ public static class Scenes
 		Button("Options", main.transform, 0f, -2f, ButtonType.Options, options);
 		main.backButton = Button("Quit", main.transform, -4f, -3f, ButtonType.Quit);
 		mm.unlockAll = Button("UnlockAll", main.transform, 4f, -3f, ButtonType.UnlockAll, mm.unlockWorlds).gameObject;
-		mm.unlockEndless = Add<MenuUnlockEndless>("UnlockEndless", main.transform, 0f, 3f).gameObject;
+		mm.unlockEndless = Add<MenuUnlockEndless>("UnlockEndless", cam.transform, 0f, 3f).gameObject;
+		mm.unlockEndless.SetActive(false);
 
 		options.previousMenu = main;
 		options.backButton = Button("Back", options.transform, -4f, -3f, ButtonType.Back, main);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The "endless unlocked" panel: shows for showTime, then ends the unlock sequence.
+/// The "endless unlocked" panel: shows for showTime, then ends the unlock sequence and gives the touch back.
 /// </summary>
 public class MenuUnlockEndless : MonoBehaviour
 {
@@ -31,5 +31,6 @@ public class MenuUnlockEndless : MonoBehaviour
 			MenuManager.instance.FinishWorld();
 		}
 		MenuManager.instance.UnlockSequenceFinish();
+		MenuManager.instance.EnableInput(true);
 	}
 }

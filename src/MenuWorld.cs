@@ -78,5 +78,6 @@ public class MenuWorld : GuiComponent
 		}
 		UpdateLocks();
 		MenuManager.instance.UnlockSequenceFinish();
+		MenuManager.instance.EnableInput(true);
 	}
 }

@@ -150,4 +150,32 @@ public class MenuTests : GameTest
 		Assert.Equal(1f, AudioListener.volume);
 		Assert.Equal("No internet connection.", LocalizationManager.singleton.GetText("ID_SYS_002"));
 	}
+
+	[Fact]
+	public void BackFromALevelThatUnlockedAWorldAndEndlessTheirSequencesPlayAndGiveTheTouchBack()
+	{
+		Boot();
+		GameSettings.instance.selectedWorld = 0;
+		GameSettings.instance.unlockedWorld = 2;
+		MenuManager.WorldUnlock = 2;
+		MenuManager.EndlessUnlock = 2;
+		Application.LoadLevel("Menu");
+		Run(3.5f);
+		Assert.Equal(Mm.worldSelector, Mm.currentMenu);
+		MenuButton world2 = Button("Worlds/World2/Enter");
+		Assert.True(Mm.unlockEndless.activeSelf);
+		Assert.False(Mm.IsInputEnabled());
+		Run(3f);
+		Assert.False(Mm.unlockEndless.activeSelf);
+		Assert.Equal(0, MenuManager.EndlessUnlock);
+		Assert.True(Mm.IsInputEnabled());
+
+		Escape();
+		Assert.True(world2.locked);
+		Tap(Menus + "Main/Play");
+		Run(2f);
+		Assert.Equal(0, MenuManager.WorldUnlock);
+		Assert.False(world2.locked);
+		Assert.True(Mm.IsInputEnabled());
+	}
 }
