@@ -39,7 +39,7 @@ public static class Scenes
 	}
 
 	/// <summary>A touchable button: a box on the GUI layer.</summary>
-	static MenuButton Button(string name, Transform parent, float x, float y, ButtonType type, MenuObject activate = null, int value = 0)
+	public static MenuButton Button(string name, Transform parent, float x, float y, ButtonType type, MenuObject activate = null, int value = 0)
 	{
 		GameObject go = Make(name, parent, x, y);
 		go.layer = LayerMask.NameToLayer("GUI");
@@ -293,6 +293,22 @@ public static class Scenes
 		Button("Upgrade", balls.transform, 0f, 1f, ButtonType.UpgradeBall);
 		Button("Skip", balls.transform, 0f, 0f, ButtonType.SkipLevel);
 		Button("Powerup", balls.transform, 0f, -1f, ButtonType.Powerup);
+
+		MenuObject plate = mm.congratulationsMenu = MenuPage("Congratulations", menus, MenuType.GUIUnlocked, 160f);
+		mm.menuShadowProjector = Make("MenuShadow");
+		GuiCongratulations congrats = plate.gameObject.AddComponent<GuiCongratulations>();
+		congrats.pivot = Make("Pivot", plate.transform);
+		congrats.pivot.AddComponent<Animation>();
+		congrats.unlockWorld = Make("UnlockWorld", plate.transform);
+		congrats.worldIcon = congrats.unlockWorld.AddComponent<MeshRenderer>();
+		congrats.unlockWorldNameText = Make("Name", plate.transform).AddComponent<TextMesh>();
+		congrats.unlockEndless = Make("UnlockEndless", plate.transform);
+		congrats.unlockOutOfCredits = Make("OutOfCredits", plate.transform);
+		congrats.unlockOutOfCredits.SetActive(false);
+		Button("Watch", congrats.unlockOutOfCredits.transform, 0f, 1f, ButtonType.Credits);
+		congrats._AudienceHappy = Add<CustomAudioSource>("Crowd", plate.transform);
+		congrats._AudienceHappy.data = new CustomAudioSourceData { clips = new[] { new AudioClip { name = "Cheer" } } };
+		Button("Back", plate.transform, 0f, -1f, ButtonType.Back);
 	}
 
 	/// <summary>A stage: three cans in a row; its root is "Level", which the spawner clears on a restart.</summary>

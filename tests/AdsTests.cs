@@ -14,30 +14,13 @@ public class AdsTests : GameTest, IDisposable
 		Dispose();
 	}
 
-	/// <summary>Plays level 1 and adds the congratulations plate the GUI scene lacks, with its out-of-credits offer.</summary>
+	/// <summary>Plays level 1; the GUI scene's congratulations plate holds the out-of-credits offer.</summary>
 	void PlayLevel()
 	{
 		Boot();
-		Tap("MenuManager/Menus/Main/Play");
-		Tap("MenuManager/Menus/Worlds/World1/Enter");
-		Tap("MenuManager/Menus/Levels/Level1");
-		Run(2f);
-		MenuManager mm = MenuManager.instance;
-		MenuObject menu = mm.congratulationsMenu = Scenes.Make("Unlocked", GameObject.Find("GUI/Menus").transform, 160f).AddComponent<MenuObject>();
-		menu.menuType = MenuType.GUIUnlocked;
-		menu.pivots = new GameObject[0];
-		mm.menuShadowProjector = Scenes.Make("Shadow");
-		m_plate = menu.gameObject.AddComponent<GuiCongratulations>();
-		m_plate.pivot = Scenes.Make("Pivot", menu.transform);
-		m_plate.pivot.AddComponent<Animation>();
-		m_plate.unlockWorld = Scenes.Make("World", menu.transform);
-		m_plate.unlockEndless = Scenes.Make("Endless", menu.transform);
-		m_plate.unlockOutOfCredits = Scenes.Make("OutOfCredits", menu.transform);
-		m_plate.unlockOutOfCredits.SetActive(false);
-		m_watch = Scenes.Make("Watch", m_plate.unlockOutOfCredits.transform);
-		m_watch.layer = LayerMask.NameToLayer("GUI");
-		m_watch.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.2f);
-		m_watch.AddComponent<MenuButton>().buttonType = ButtonType.Credits;
+		EnterLevel1();
+		m_plate = MenuManager.instance.congratulationsMenu.GetComponent<GuiCongratulations>();
+		m_watch = m_plate.unlockOutOfCredits.transform.Find("Watch").gameObject;
 	}
 
 	/// <summary>Out of credits: the plate comes up offering an ad, which is watched; true when the level then restarted.</summary>

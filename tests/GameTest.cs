@@ -54,6 +54,15 @@ public abstract class GameTest : IDisposable
 		Program.Run(4f);
 	}
 
+	/// <summary>From the main menu into world 1's first level, and on until it has started.</summary>
+	protected static void EnterLevel1()
+	{
+		Tap("MenuManager/Menus/Main/Play");
+		Tap("MenuManager/Menus/Worlds/World1/Enter");
+		Tap("MenuManager/Menus/Levels/Level1");
+		Run(4f);
+	}
+
 	protected static void Run(float seconds) { Program.Run(seconds); }
 	protected static void Tap(string path) { Program.Tap(path); }
 }

@@ -4,18 +4,10 @@ using Xunit;
 
 public class LevelSceneryTests : GameTest
 {
-	static void EnterLevel1()
-	{
-		Boot();
-		Tap("MenuManager/Menus/Main/Play");
-		Tap("MenuManager/Menus/Worlds/World1/Enter");
-		Tap("MenuManager/Menus/Levels/Level1");
-		Run(4f);
-	}
-
 	[Fact]
 	public void LightsBlendTheTwoSetupsAlongTheCurveInPingPongAndWriteTheProbes()
 	{
+		Boot();
 		EnterLevel1();
 		LightManager lights = LightManager.instance;
 		for (int i = 0; i < 200 && lights.LightmapLerp > 0.01f; i++) Run(Program.Frame);
@@ -36,6 +28,7 @@ public class LevelSceneryTests : GameTest
 	[Fact]
 	public void CameraPivotTiltsWithTheAccelerometerAndShakes()
 	{
+		Boot();
 		EnterLevel1();
 		GameObject pivot = Scenes.Make("Pivot", null, 0f, 0f, -10f);
 		CameraPivotMove move = pivot.AddComponent<CameraPivotMove>();
@@ -80,6 +73,7 @@ public class LevelSceneryTests : GameTest
 	[Fact]
 	public void WindPushesEachMovingObjectInsideItOnceAndNotWhilePaused()
 	{
+		Boot();
 		EnterLevel1();
 		Rigidbody[] cans = new Rigidbody[3];
 		for (int i = 0; i < 3; i++)
@@ -109,6 +103,7 @@ public class LevelSceneryTests : GameTest
 	[Fact]
 	public void ABallLeavingTwoShootAreasIsCountedOnce()
 	{
+		Boot();
 		EnterLevel1();
 		GameObject go = Scenes.Make("Inner", null, 0f, -1f, -2f);
 		go.SetActive(false);
@@ -130,6 +125,7 @@ public class LevelSceneryTests : GameTest
 	[Fact]
 	public void StarLightsOnceWithItsEffectAndPushesLikePushObjectFromItsPlace()
 	{
+		Boot();
 		EnterLevel1();
 		Rigidbody can0 = GameObject.Find("Level/Can0").rigidbody, can2 = GameObject.Find("Level/Can2").rigidbody;
 		PushObject push = Scenes.Make("Push", null, -1f, 1f, 5f).AddComponent<PushObject>();
@@ -197,6 +193,7 @@ public class LevelSceneryTests : GameTest
 	[Fact]
 	public void CustomPlaneBuildsItsGridAndWavesItWhileTheGameRuns()
 	{
+		Boot();
 		EnterLevel1();
 		GameObject go = Scenes.Make("Water");
 		go.SetActive(false);

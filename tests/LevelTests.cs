@@ -4,33 +4,8 @@ using Xunit;
 
 public class LevelTests : GameTest
 {
-	// the game's statics start over as in a fresh process (Loader's first load, unlock flags, game mode)
 	static GameStatusSingleplayer Status { get { return GameStatusSingleplayer.instance; } }
 	static int Balls { get { return Object.FindObjectsOfType<Ball>().Length; } }
-
-	static void ToLevels()
-	{
-		Boot();
-		Tap("MenuManager/Menus/Main/Play");
-		Tap("MenuManager/Menus/Worlds/World1/Enter");
-	}
-
-	static void EnterLevel1()
-	{
-		ToLevels();
-		Tap("MenuManager/Menus/Levels/Level1");
-		Run(4f);
-	}
-
-	static MenuButton AddButton(string menu, string name, ButtonType type)
-	{
-		GameObject go = Scenes.Make(name, GameObject.Find("GUI/Menus/" + menu).transform, 3f, -2f);
-		go.layer = LayerMask.NameToLayer("GUI");
-		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.2f);
-		MenuButton button = go.AddComponent<MenuButton>();
-		button.buttonType = type;
-		return button;
-	}
 
 	[Fact]
 	public void LevelButtonLoadsTheWorldTheGuiAndTheNamedStageThenStartsIt()
@@ -41,9 +16,8 @@ public class LevelTests : GameTest
 			stage = "w1_01";
 			Scenes.Make("Level").AddComponent<LevelConfig>().balls = 1;
 		});
-		ToLevels();
-		Tap("MenuManager/Menus/Levels/Level1");
-		Run(4f);
+		Boot();
+		EnterLevel1();
 		Assert.Equal("World1", Loading.loadLevel);
 		Assert.Equal("World1", Application.loadedLevelName);
 		Assert.Equal("w1_01", stage);
@@ -62,6 +36,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void PauseBlursAndFreezesResumeLetsGoRestartAndQuit()
 	{
+		Boot();
 		EnterLevel1();
 		Rigidbody can = GameObject.Find("Level/Can0").rigidbody;
 		Tap("GUI/Menus/Main/Pause");
@@ -98,6 +73,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void FailedRestartsSuccessSavesSharesAndGoesToTheNextLevel()
 	{
+		Boot();
 		EnterLevel1();
 		int cans = GameSettings.instance.cansTotal;
 		Program.ThrowBalls(false);
@@ -115,7 +91,7 @@ public class LevelTests : GameTest
 		Assert.Equal(cans + 3, GameSettings.instance.cansTotal);
 		Assert.False(GuiSuccess.unlocked);
 
-		AddButton("Success", "Share", ButtonType.Share);
+		Scenes.Button("Share", GameObject.Find("GUI/Menus/Success").transform, 3f, -2f, ButtonType.Share);
 		Run(0.1f);
 		Tap("GUI/Menus/Success/Share");
 		Run(2f);
@@ -132,28 +108,13 @@ public class LevelTests : GameTest
 	[Fact]
 	public void WinningThatUnlocksAWorldShowsTheCongratulationsPlateOnTheWayOut()
 	{
+		Boot();
 		EnterLevel1();
 		GameSettings.instance.worlds[1].unlockWorld = 3;
 		MenuManager mm = MenuManager.instance;
-		mm.menuShadowProjector = Scenes.Make("MenuShadow");
-		MenuObject plate = mm.congratulationsMenu = Scenes.Make("Congratulations", GameObject.Find("GUI/Menus").transform, 160f).AddComponent<MenuObject>();
-		plate.menuType = MenuType.GUIUnlocked;
-		plate.pivots = new GameObject[0];
-		GuiCongratulations congrats = plate.gameObject.AddComponent<GuiCongratulations>();
-		congrats.unlockWorld = Scenes.Make("UnlockWorld", plate.transform);
-		congrats.unlockEndless = Scenes.Make("UnlockEndless", plate.transform);
-		congrats.pivot = Scenes.Make("Pivot", plate.transform);
-		congrats.pivot.AddComponent<Animation>();
-		congrats.worldIcon = congrats.unlockWorld.AddComponent<MeshRenderer>();
-		congrats.unlockWorldNameText = Scenes.Make("Name", plate.transform).AddComponent<TextMesh>();
-		GameObject crowd = Scenes.Make("Crowd", plate.transform);
-		crowd.SetActive(false);
-		congrats._AudienceHappy = crowd.AddComponent<CustomAudioSource>();
-		AudioClip cheer = new AudioClip { name = "Cheer" };
-		congrats._AudienceHappy.data = new CustomAudioSourceData { clips = new[] { cheer } };
-		crowd.SetActive(true);
-		Run(0.1f);
-		AddButton("Congratulations", "Back", ButtonType.Back).transform.localPosition = Vector3.zero;
+		MenuObject plate = mm.congratulationsMenu;
+		GuiCongratulations congrats = plate.GetComponent<GuiCongratulations>();
+		AudioClip cheer = congrats._AudienceHappy.data.clips[0];
 
 		Program.ThrowBalls(true);
 		Assert.Equal(2, Status.unlockedWorld);
@@ -200,6 +161,7 @@ public class LevelTests : GameTest
 	[Fact]
 	public void BallShopSellsUpgradesSkipsAndPowerUpsForCans()
 	{
+		Boot();
 		EnterLevel1();
 		GameSettings gs = GameSettings.instance;
 		GameObject big = Object.Instantiate(Status.ballPrefabs[0]) as GameObject;

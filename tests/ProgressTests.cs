@@ -21,10 +21,7 @@ public class ProgressTests : GameTest
 
 	static void PlayFirstLevel(bool aim)
 	{
-		Tap("MenuManager/Menus/Main/Play");
-		Tap("MenuManager/Menus/Worlds/World1/Enter");
-		Tap("MenuManager/Menus/Levels/Level1");
-		Run(4f);
+		EnterLevel1();
 		Program.ThrowBalls(aim);
 	}
 
@@ -160,10 +157,7 @@ public class ProgressTests : GameTest
 			Assert.Equal(SecurePrefs.Encrypt("200"), mirror.GetString(key));
 			Assert.Equal(PlayerPrefs.GetInt("AndroidCloudLength0"), mirror.DataLength);
 
-			Tap("MenuManager/Menus/Main/Play");
-			Tap("MenuManager/Menus/Worlds/World1/Enter");
-			Tap("MenuManager/Menus/Levels/Level1");
-			Run(4f);
+			EnterLevel1();
 			CloudHolds("lvlSc0101", 900);
 			PlayGameServices.loadSnapshot("CanKnockdown3Save");
 			Assert.Equal(200, Settings.GetLevelScore(0));

@@ -26,19 +26,11 @@ public class PurchaseTests : GameTest, IDisposable
 	static GameObject AddStoreButtons()
 	{
 		Transform menus = MenuManager.instance.mainMenu.transform.parent;
-		Button("GetFull", menus.Find("Main"), -4f, 2f, ButtonType.GetFull);
-		Button("Restore", menus.Find("Options"), -2f, -1f, ButtonType.RestoreIAP);
+		Scenes.Button("GetFull", menus.Find("Main"), -4f, 2f, ButtonType.GetFull);
+		Scenes.Button("Restore", menus.Find("Options"), -2f, -1f, ButtonType.RestoreIAP);
 		GameObject removeAds = MenuManager.instance.removeAdsButton = Scenes.Make("RemoveAds");
 		UnityEngine.Object.DontDestroyOnLoad(removeAds);
 		return removeAds;
-	}
-
-	static void Button(string name, Transform parent, float x, float y, ButtonType type)
-	{
-		GameObject go = Scenes.Make(name, parent, x, y);
-		go.layer = LayerMask.NameToLayer("GUI");
-		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.2f);
-		go.AddComponent<MenuButton>().buttonType = type;
 	}
 
 	[Fact]

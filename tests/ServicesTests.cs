@@ -10,18 +10,6 @@ public class ServicesTests : GameTest
 {
 	const string Global = "CK3_ScoreGlobal";
 
-	static MenuButton AddButton(string path, string name, ButtonType type)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = GameObject.Find(path).transform;
-		go.transform.localPosition = new Vector3(5f, 3f, 0f);
-		go.layer = LayerMask.NameToLayer("GUI");
-		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.2f);
-		MenuButton button = go.AddComponent<MenuButton>();
-		button.buttonType = type;
-		return button;
-	}
-
 	static CustomTextMesh Text(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
@@ -80,7 +68,7 @@ public class ServicesTests : GameTest
 			menuInfo.speedyValue = Text(info, "Speedy");
 			menuInfo.challengeButton = Text(info, "Challenge").gameObject.AddComponent<MenuButton>();
 			info.SetActive(true);
-			AddButton("MenuManager/Menus/Main", "Achievements", ButtonType.Achievements);
+			Scenes.Button("Achievements", GameObject.Find("MenuManager/Menus/Main").transform, 5f, 3f, ButtonType.Achievements);
 			Tap("MenuManager/Menus/Main/Achievements");
 			Run(2f);
 			Tap("MenuManager/Menus/Main/Options");	// back on the main menu the avatar, loaded meanwhile, shows
@@ -114,7 +102,7 @@ public class ServicesTests : GameTest
 		Boot();
 		Tap("MenuManager/Menus/Main/Play");
 		Tap("MenuManager/Menus/Worlds/World1/Enter");
-		AddButton("MenuManager/Menus/Levels", "Share", ButtonType.Share);
+		Scenes.Button("Share", GameObject.Find("MenuManager/Menus/Levels").transform, 5f, 3f, ButtonType.Share);
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
