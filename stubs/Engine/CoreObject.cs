@@ -230,7 +230,6 @@ namespace UnityEngine
 			}
 		}
 		internal bool awoken, started;
-		internal bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy && !destroyed; } }
 	}
 
 	public class MonoBehaviour : Behaviour
