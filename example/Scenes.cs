@@ -151,8 +151,7 @@ public static class Scenes
 		MenuObject levels = mm.levelSelector = MenuPage("Levels", menus, MenuType.SelectLevel, 40f);
 		mm.bonusSevelSelector = MenuPage("Bonus", menus, MenuType.SelectLevel, 60f);
 		mm.unlockWorlds = MenuPage("UnlockWorlds", menus, MenuType.UnlockWorlds, 80f);
-		mm.congratulationsMenu = MenuPage("Congratulations", menus, MenuType.Info, 100f);
-		mm.ballSelector = mm.congratulationsMenu;
+		MenuObject info = MenuPage("Info", menus, MenuType.Info, 100f);
 		foreach (MenuObject menu in new[] { main, options, worlds, levels })
 		{
 			MenuSlider menuSlider = menu.gameObject.AddComponent<MenuSlider>();
@@ -165,7 +164,11 @@ public static class Scenes
 		Button("Play", main.transform, 0f, 0f, ButtonType.Play, worlds);
 		Button("Options", main.transform, 0f, -2f, ButtonType.Options, options);
 		main.backButton = Button("Quit", main.transform, -4f, -3f, ButtonType.Quit);
-		mm.unlockAll = Button("UnlockAll", main.transform, 4f, -3f, ButtonType.UnlockAll, mm.unlockWorlds).gameObject;
+		Plane(mm.unlockAll = Button("UnlockAll", main.transform, 4f, -3f, ButtonType.UnlockAll, mm.unlockWorlds).gameObject);
+		mm.removeAdsButton = Button("GetFull", main.transform, -4f, 2f, ButtonType.GetFull).gameObject;
+		Button("Achievements", main.transform, 4f, 2f, ButtonType.Achievements);
+		Button("Leaderboards", main.transform, 4f, 1f, ButtonType.Leaderboards);
+		Button("Info", main.transform, -4f, 1f, ButtonType.None, info);
 		mm.unlockEndless = Add<MenuUnlockEndless>("UnlockEndless", cam.transform, 0f, 3f).gameObject;
 		mm.unlockEndless.SetActive(false);
 
@@ -176,12 +179,14 @@ public static class Scenes
 		Button("Cloud", options.transform, 2f, 1f, ButtonType.None).gameObject.AddComponent<MenuOption>().type = OptionType.iCloud;
 		Button("Language", options.transform, 0f, -1f, ButtonType.SwitchLanguage);
 		mm.resetButton = Button("Restart", options.transform, 2f, -1f, ButtonType.Restart);
+		Button("Restore", options.transform, -2f, -1f, ButtonType.RestoreIAP);
 		MenuScroll credits = Add<MenuScroll>("Credits", options.transform, 6f, 0f);
 		credits.scrollCollider = credits.gameObject.AddComponent<BoxCollider>();
 		mm.credits = credits.gameObject;
 
 		worlds.previousMenu = main;
 		worlds.backButton = Button("Back", worlds.transform, -4f, -3f, ButtonType.Back, main);
+		Button("Unlock", worlds.transform, 4f, 3f, ButtonType.Unlock);
 		MenuSlider slider = worlds.slider = worlds.GetComponent<MenuSlider>();
 		PadlockDestroyed padlock = Prefab<PadlockDestroyed>("PadlockDestroyed");
 		slider.step = 8f;
@@ -209,6 +214,17 @@ public static class Scenes
 			level.scoreText = Text("Score", button.transform);
 			level.padlock = Make("Padlock", button.transform);
 		}
+
+		info.previousMenu = main;
+		info.backButton = Button("Back", info.transform, -4f, -3f, ButtonType.Back, main);
+		MenuInfo infoPage = info.gameObject.AddComponent<MenuInfo>();
+		infoPage.collectedStars = Text("Stars", info.transform);
+		infoPage.totalScore = Text("TotalScore", info.transform);
+		infoPage.speedyValue = Text("Speedy", info.transform);
+		infoPage.scoreToBeatNick = Text("Nick", info.transform);
+		infoPage.scoreToBeatValue = Text("ToBeat", info.transform);
+		infoPage.scoreToBeatAvatar = Plane(Make("Avatar", info.transform));
+		infoPage.challengeButton = Button("Challenge", info.transform, 4f, -3f, ButtonType.None);
 	}
 
 	static void WorldScene()
@@ -263,12 +279,18 @@ public static class Scenes
 		mm.scoreText = Text("Score", Make("ScorePlate", Make("ScorePivot", mm.transform).transform).transform);
 		mm.scoreTextGlow = Text("ScoreGlow", mm.transform);
 		mm.scoreToBeatPivot = Make("ScoreToBeat", mm.transform);
+		mm.scoreMyBest = Text("MyBest", mm.scoreToBeatPivot.transform);
+		mm.scoreMyBestWP8 = Text("MyBestWP8", mm.scoreToBeatPivot.transform);
+		mm.scoreToBeatNick = Text("Nick", mm.scoreToBeatPivot.transform);
+		mm.scoreToBeatValue = Text("ToBeat", mm.scoreToBeatPivot.transform);
+		mm.scoreToBeatAvatar = Plane(Make("Avatar", mm.scoreToBeatPivot.transform));
 		Transform menus = Make("Menus", mm.transform).transform;
 		MenuObject main = mm.mainMenu = mm.currentMenu = MenuPage("Main", menus, MenuType.GUIMain, 100f);
 		MenuObject pause = MenuPage("Pause", menus, MenuType.GUIPause, 100f);
-		MenuObject success = MenuPage("Success", menus, MenuType.GUISuccess, 120f);
+		// the menus a switch under the frozen GUI goes between stand near the main one: that switch only completes near
+		MenuObject success = MenuPage("Success", menus, MenuType.GUISuccess, 101.8f);
 		MenuObject failed = MenuPage("Failed", menus, MenuType.GUIFailed, 130f);
-		MenuObject tutorial = MenuPage("Tutorial", menus, MenuType.GUITutorial, 140f);
+		MenuObject tutorial = MenuPage("Tutorial", menus, MenuType.GUITutorial, 98.2f);
 		MenuObject balls = mm.ballSelector = MenuPage("Balls", menus, MenuType.GUIBalls, 150f);
 		success.tag = "success"; failed.tag = "failed"; tutorial.tag = "tutorial";
 		success.previousMenu = failed.previousMenu = tutorial.previousMenu = main;
@@ -283,12 +305,14 @@ public static class Scenes
 		Button("Next", success.transform, 0f, 1f, ButtonType.Next);
 		Button("Restart", success.transform, 0f, 0f, ButtonType.Restart);
 		Button("Quit", success.transform, 0f, -1f, ButtonType.Quit);
+		Button("Share", success.transform, 3f, -2f, ButtonType.Share);
 		failed.gameObject.AddComponent<GuiFailed>().plate = Make("Plate", failed.transform);
 		failed.GetComponent<GuiFailed>().plate.AddComponent<Animation>();
 		Button("Restart", failed.transform, 0f, 0f, ButtonType.Restart);
 		Button("Quit", failed.transform, 0f, -1f, ButtonType.Quit);
 		tutorial.backButton = Button("Back", tutorial.transform, 0f, 0f, ButtonType.Back, main);
 		balls.previousMenu = main;
+		balls.gameObject.AddComponent<GuiPause>();
 		balls.backButton = Button("Back", balls.transform, -4f, -3f, ButtonType.Back, main);
 		Button("Upgrade", balls.transform, 0f, 1f, ButtonType.UpgradeBall);
 		Button("Skip", balls.transform, 0f, 0f, ButtonType.SkipLevel);
@@ -312,7 +336,7 @@ public static class Scenes
 	}
 
 	/// <summary>A stage: three cans in a row; its root is "Level", which the spawner clears on a restart.</summary>
-	static void Stage()
+	public static void Stage()
 	{
 		GameObject stage = Make("Level");
 		stage.AddComponent<LevelConfig>();

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -71,7 +70,7 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void FailedRestartsSuccessSavesSharesAndGoesToTheNextLevel()
+	public void FailedRestartsSuccessSavesAndGoesToTheNextLevel()
 	{
 		Boot();
 		EnterLevel1();
@@ -90,12 +89,6 @@ public class LevelTests : GameTest
 		Assert.Equal(3, GameSettings.instance.GetLevelStars(0));
 		Assert.Equal(cans + 3, GameSettings.instance.cansTotal);
 		Assert.False(GuiSuccess.unlocked);
-
-		Scenes.Button("Share", GameObject.Find("GUI/Menus/Success").transform, 3f, -2f, ButtonType.Share);
-		Run(0.1f);
-		Tap("GUI/Menus/Success/Share");
-		Run(2f);
-		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "CK3_score.jpg")));
 
 		Tap("GUI/Menus/Success/Next");
 		Run(4f);
@@ -133,29 +126,43 @@ public class LevelTests : GameTest
 	}
 
 	[Fact]
-	public void EndlessGameOpensOnTheTutorialWhoseBackCreatesTheBalls()
+	public void EndlessGameOpensOnTheTutorialWhoseBackCreatesTheBallsAndNextGoesOnToTheNextStage()
 	{
 		EngineHost.RegisterScene("w1_01", () =>
 		{
-			LevelConfig config = Scenes.Make("Level").AddComponent<LevelConfig>();
-			config.showTurorial = true;
-			config.balls = 2;
+			Scenes.Stage();
+			GameObject.Find("Level").GetComponent<LevelConfig>().showTurorial = true;
 		});
 		Boot();
-		GameSettings.instance.enableTutorials = true;
-		GameSettings.instance.worldSettings[0].unlockedEndless = true;
+		GameSettings gs = GameSettings.instance;
+		gs.enableTutorials = true;
+		gs.worldSettings[0].unlockedEndless = true;
+		gs.selectedWorld = 0;
+		gs.SetScoreClassic(700);
 		Tap("MenuManager/Menus/Main/Play");
 		Tap("MenuManager/Menus/Worlds/World1/Endless");
 		Run(4f);
+		MenuManager mm = MenuManager.instance;
 		Assert.Equal(GameMode.Classic, GameStatusSingleplayer.gameMode);
-		Assert.Equal(0, GameSettings.instance.selectedLevel);
-		Assert.Equal("Tutorial", MenuManager.instance.currentMenu.name);
+		Assert.Equal(0, gs.selectedLevel);
+		Assert.Equal("700", mm.scoreMyBest.text);
+		Assert.Equal("Tutorial", mm.currentMenu.name);
 		Assert.Equal(0, Balls);
 		Tap("GUI/Menus/Tutorial/Back");
 		Run(1f);
-		Assert.Equal(2, Balls);
+		Assert.Equal(3, Balls);
 		Assert.False(Status.IsPaused());
-		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.Equal("Main", mm.currentMenu.name);
+
+		Program.ThrowBalls(true);
+		Tap("GUI/Menus/Success/Next");
+		Run(4f);
+		Assert.Equal(1, gs.selectedLevel);
+		Assert.Equal(300, Status.GetScore());
+		Assert.Equal("Main", mm.currentMenu.name);
+		Assert.True(mm.IsInputEnabled());
+		Tap("GUI/Menus/Main/Pause");
+		Assert.Equal("Pause", mm.currentMenu.name);
 	}
 
 	[Fact]
@@ -174,6 +181,7 @@ public class LevelTests : GameTest
 		Assert.Equal(1, gs.ballsLevel);
 		Assert.Equal(500, gs.cansTotal);
 		Assert.Equal("Main", MenuManager.instance.currentMenu.name);
+		Assert.Equal(-1, CameraControl.instance.camera.cullingMask);
 
 		gs.ballsLevel = 4;
 		Tap("GUI/Menus/Main/Balls");

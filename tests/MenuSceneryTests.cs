@@ -18,13 +18,6 @@ public class MenuSceneryTests : GameTest
 		Run(0.05f);
 	}
 
-	static CustomTextMesh Text(Transform parent)
-	{
-		GameObject go = Scenes.Make("Text", parent);
-		go.AddComponent<TextMesh>();
-		return go.AddComponent<CustomTextMesh>();
-	}
-
 	[Fact]
 	public void KnockedCanLeavesTheShelfFallsAwayAndTheCreditsBringItBack()
 	{
@@ -102,24 +95,13 @@ public class MenuSceneryTests : GameTest
 		gs.SetLevelScore(120);
 		gs.SetScoreClassic(700);
 
-		GameObject holder = Scenes.Make("Info", Mm.mainMenu.transform);
-		holder.SetActive(false);
-		MenuInfo info = holder.AddComponent<MenuInfo>();
-		info.collectedStars = Text(holder.transform);
-		info.totalScore = Text(holder.transform);
-		info.scoreToBeatNick = Text(holder.transform);
-		info.scoreToBeatValue = Text(holder.transform);
-		info.speedyValue = Text(holder.transform);
-		info.scoreToBeatAvatar = Scenes.Make("Avatar", holder.transform).AddComponent<MeshRenderer>();
-		info.challengeButton = Scenes.Make("Challenge", holder.transform).AddComponent<MenuButton>();
-		MenuComingSoon soon = holder.AddComponent<MenuComingSoon>();
-		soon.normalWorld = Scenes.Make("Normal", holder.transform);
-		soon.comingSoonWorld = Scenes.Make("ComingSoon", holder.transform);
-		holder.SetActive(true);
-		StatsPlate stats = holder.AddComponent<StatsPlate>();
-		Run(0.1f);
-
-		Mm.mainMenu.FireFadeInEvent();
+		GameObject page = Mm.mainMenu.transform.parent.Find("Info").gameObject;
+		MenuComingSoon soon = page.AddComponent<MenuComingSoon>();
+		soon.normalWorld = Scenes.Make("Normal", page.transform);
+		soon.comingSoonWorld = Scenes.Make("ComingSoon", page.transform);
+		StatsPlate stats = page.AddComponent<StatsPlate>();
+		Tap("MenuManager/Menus/Main/Info");
+		MenuInfo info = page.GetComponent<MenuInfo>();
 		Assert.Equal("3/546", info.collectedStars.text);
 		Assert.Equal("120", info.totalScore.text);
 		Assert.Equal("0/182", info.speedyValue.text);
@@ -128,7 +110,8 @@ public class MenuSceneryTests : GameTest
 		Assert.Equal(700, stats.scoreBest);
 
 		gs.selectedWorld = gs.finalWorld;
-		Mm.mainMenu.FireFadeInEvent();
+		Tap("MenuManager/Menus/Info/Back");
+		Tap("MenuManager/Menus/Main/Info");
 		Assert.True(!soon.normalWorld.activeSelf && soon.comingSoonWorld.activeSelf);
 	}
 

@@ -101,13 +101,13 @@ public class ProgressTests : GameTest
 		PlayerPrefsWrapper.SetIntSecure("SelectedLanguage", 1);
 		GameSettings.fullVersion = true;
 		int launches = PlayerPrefsWrapper.GetIntSecure("GameLaunchNo", 0);
-		MenuManager.instance.unlockAll.AddComponent<MeshRenderer>();	// the confirm shows it again
 		Tap("MenuManager/Menus/Main/Options");
 		Tap("MenuManager/Menus/Options/Restart");
 
 		Prime31.EtceteraAndroidManager.ClickAlertButton(LocalizationManager.singleton.GetText("ID_SYS_020"));
 		Assert.Equal(3, Settings.GetLevelStars(0));
 		Prime31.EtceteraAndroidManager.ClickAlertButton(LocalizationManager.singleton.GetText("ID_SYS_021"));
+		Assert.True(MenuManager.instance.unlockAll.renderer.enabled);	// the handler ran to its end
 
 		NextStart();
 		Assert.Equal(0, Settings.GetLevelStars(0));

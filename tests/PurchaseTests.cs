@@ -22,23 +22,11 @@ public class PurchaseTests : GameTest, IDisposable
 		Dispose();
 	}
 
-	/// <summary>The buttons the menu scene lacks: get-full on the main page, restore in the options, remove-ads (kept over the reload).</summary>
-	static GameObject AddStoreButtons()
-	{
-		Transform menus = MenuManager.instance.mainMenu.transform.parent;
-		Scenes.Button("GetFull", menus.Find("Main"), -4f, 2f, ButtonType.GetFull);
-		Scenes.Button("Restore", menus.Find("Options"), -2f, -1f, ButtonType.RestoreIAP);
-		GameObject removeAds = MenuManager.instance.removeAdsButton = Scenes.Make("RemoveAds");
-		UnityEngine.Object.DontDestroyOnLoad(removeAds);
-		return removeAds;
-	}
-
 	[Fact]
 	public void BuyingAnswersUnpaidRestoreFindsNoneAndAPaidPurchaseTurnsTheFullVersionOn()
 	{
 		Boot();
 		MenuManager menu = MenuManager.instance;
-		GameObject removeAds = AddStoreButtons();
 		Tap("MenuManager/Menus/Main/GetFull");
 		Assert.True(MenuManager.buyPressed);
 		Assert.False(GameSettings.fullVersion);
@@ -48,15 +36,16 @@ public class PurchaseTests : GameTest, IDisposable
 		Assert.True(menu.IsInputEnabled());
 		Tap("MenuManager/Menus/Options/Back");
 		Assert.False(GameSettings.fullVersion);
-		Assert.True(removeAds.activeSelf && MenuManager.instance == menu);
+		Assert.True(menu.removeAdsButton.activeSelf && MenuManager.instance == menu);
 
 		GoogleIAB.testOnlyPurchaseSucceeds = true;
-		Tap("MenuManager/Menus/Main/GetFull");
+		Tap("MenuManager/Menus/Main/Play");
+		Tap("MenuManager/Menus/Worlds/Unlock");
 		Run(4f);
 		Assert.True(GameSettings.fullVersion);
-		Assert.False(removeAds.activeSelf);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(MenuManager.instance && MenuManager.instance != menu);
+		Assert.False(MenuManager.instance.removeAdsButton.activeSelf);
 	}
 
 	/// <summary>The game starts again from the first scene, on the save in this folder.</summary>
@@ -72,7 +61,6 @@ public class PurchaseTests : GameTest, IDisposable
 	{
 		Boot();
 		string save = Application.persistentDataPath;
-		AddStoreButtons();
 		GoogleIAB.testOnlyPurchaseSucceeds = true;
 		Tap("MenuManager/Menus/Main/GetFull");
 		GoogleIAB.testOnlyPurchaseSucceeds = false;

@@ -10,14 +10,6 @@ public class ServicesTests : GameTest
 {
 	const string Global = "CK3_ScoreGlobal";
 
-	static CustomTextMesh Text(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.AddComponent<TextMesh>();
-		return go.AddComponent<CustomTextMesh>();
-	}
-
 	// What the service kept from another phone: an achievement, this player's best and avatar.
 	static void ServiceHolds(string avatarPath)
 	{
@@ -58,21 +50,10 @@ public class ServicesTests : GameTest
 			GameSettings.instance.RecalcStats();
 			Achievements.instance.reportAchievement("FP1");	// signed out: kept here only
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			GameObject info = new GameObject("Info");
-			info.SetActive(false);
-			info.transform.parent = MenuManager.instance.mainMenu.transform;
-			MenuInfo menuInfo = info.AddComponent<MenuInfo>();
-			menuInfo.scoreToBeatNick = Text(info, "Nick");
-			menuInfo.scoreToBeatValue = Text(info, "Value");
-			menuInfo.scoreToBeatAvatar = new GameObject("Avatar").AddComponent<MeshRenderer>();
-			menuInfo.speedyValue = Text(info, "Speedy");
-			menuInfo.challengeButton = Text(info, "Challenge").gameObject.AddComponent<MenuButton>();
-			info.SetActive(true);
-			Scenes.Button("Achievements", GameObject.Find("MenuManager/Menus/Main").transform, 5f, 3f, ButtonType.Achievements);
 			Tap("MenuManager/Menus/Main/Achievements");
 			Run(2f);
-			Tap("MenuManager/Menus/Main/Options");	// back on the main menu the avatar, loaded meanwhile, shows
-			Tap("MenuManager/Menus/Options/Back");
+			Tap("MenuManager/Menus/Main/Info");	// the avatar, loaded meanwhile, shows
+			MenuInfo menuInfo = MenuManager.instance.currentMenu.GetComponent<MenuInfo>();
 
 			List<GPGAchievementMetadata> service = PlayGameServices.getAllAchievementMetadata();
 			Assert.Equal(2, service.FindAll(a => a.progress >= 1f).Count);
@@ -100,13 +81,12 @@ public class ServicesTests : GameTest
 	public void ShareCapturesTheScreenAsAJpegAndHandsItOver()
 	{
 		Boot();
-		Tap("MenuManager/Menus/Main/Play");
-		Tap("MenuManager/Menus/Worlds/World1/Enter");
-		Scenes.Button("Share", GameObject.Find("MenuManager/Menus/Levels").transform, 5f, 3f, ButtonType.Share);
+		EnterLevel1();
+		Program.ThrowBalls(true);
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
-		try { Tap("MenuManager/Menus/Levels/Share"); }
+		try { Tap("GUI/Menus/Success/Share"); }
 		finally { Console.SetOut(console); }
 
 		byte[] jpeg = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "CK3_score.jpg"));
