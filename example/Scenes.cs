@@ -199,6 +199,7 @@ public static class Scenes
 			world.padlock = Make("Padlock", world.transform);
 			world.padlockPrefab = padlock;
 			world.buttons = new[] { Button("Enter", world.transform, 0f, 0f, ButtonType.World, levels, w + 1), Button("Endless", world.transform, 0f, -2f, ButtonType.Classic, null, w + 1) };
+			Make("Label", world.buttons[1].transform).AddComponent<TextMesh>().gameObject.AddComponent<LocalizationTextMesh>().textID = "ID_M_024";
 			GuiDot dot = slider.dots[w] = Button("Dot" + (w + 1), worlds.transform, w - 0.5f, -3f, ButtonType.Dot, null, w + 1).gameObject.AddComponent<GuiDot>();
 			dot.icon = Plane(Make("Icon", dot.transform));
 			dot.highlight = Plane(Make("Highlight", dot.transform));

@@ -9,7 +9,7 @@ public class CameraFX : MonoBehaviour
 {
 	public float fadeTime = 0.5f;
 
-	private Color m_color = Color.clear;
+	private Color m_color = Color.black;	// a scene starts covered, as the one before faded out
 	private bool m_audioFade;
 
 	public void SetColor(Color color)

@@ -307,7 +307,7 @@ public class GameStatusSingleplayer : MonoBehaviour
 			settings.SetLevelScore(m_score);
 			settings.SetLevelStars(3);
 			settings.UnlockLevel();
-			settings.RecalcStars();
+			settings.RecalcStats();
 
 			unlockedWorld = settings.CheckWorldUnlocked();
 			if (unlockedWorld > 0)

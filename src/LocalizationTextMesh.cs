@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Shows the text of textID in the TextMesh on its object, unless the text is forced by code.
+/// Shows the text of textID in the TextMesh on its object each time it is enabled, unless the text is forced by code.
 /// A text longer than maxChars gets smaller characters to keep its width.
 /// </summary>
 public class LocalizationTextMesh : MonoBehaviour
@@ -19,7 +19,7 @@ public class LocalizationTextMesh : MonoBehaviour
 		m_characterSize = m_textMesh.characterSize;
 	}
 
-	void Start()
+	void OnEnable()
 	{
 		ResetText();
 	}

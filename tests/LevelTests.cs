@@ -67,6 +67,7 @@ public class LevelTests : GameTest
 		Run(4f);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.False(MenuManager.isGame);
+		Assert.Equal(1f, AudioListener.volume);	// faded out with the level, back with the menu
 	}
 
 	[Fact]

@@ -138,6 +138,9 @@ public class MenuTests : GameTest
 		Assert.True(GameSettings.useICloud && iCloudPrefsWrapper.CloudEnabled);
 		string polish = LocalizationManager.singleton.GetText("ID_SYS_002");
 		Assert.Equal("Brak połączenia z internetem.", polish);
+		Tap(Menus + "Options/Back");
+		Tap(Menus + "Main/Play");	// a page that was hidden at the switch shows the new language
+		Assert.Equal("Bez końca", GameObject.Find(Menus + "Worlds/World1/Endless/Label").GetComponent<TextMesh>().text);
 
 		NewRun();
 		Boot();

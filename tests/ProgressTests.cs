@@ -41,6 +41,7 @@ public class ProgressTests : GameTest
 		Assert.Equal(1, Achievements.instance.SpeedyNo);
 		int score = Settings.GetLevelScore(0);
 		Assert.True(score > 0);
+		Assert.Equal(score, Settings.totalScore);
 
 		NextStart();
 		Settings.selectedWorld = 0;
