@@ -39,7 +39,7 @@ public static class Scenes
 	}
 
 	/// <summary>A touchable button: a box on the GUI layer.</summary>
-	public static MenuButton Button(string name, Transform parent, float x, float y, ButtonType type, MenuObject activate = null, int value = 0)
+	static MenuButton Button(string name, Transform parent, float x, float y, ButtonType type, MenuObject activate = null, int value = 0)
 	{
 		GameObject go = Make(name, parent, x, y);
 		go.layer = LayerMask.NameToLayer("GUI");
