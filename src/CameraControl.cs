@@ -96,6 +96,14 @@ public class CameraControl : MonoBehaviour
             Destroy(m_ScreenShotBluredTexture);
             m_ScreenShotBluredTexture = null;
         }
+        if (blendMaterial)
+        {
+            Destroy(blendMaterial);
+        }
+        if (blurMaterial)
+        {
+            Destroy(blurMaterial);
+        }
     }
 
     /// <summary>

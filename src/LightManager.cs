@@ -197,7 +197,7 @@ public class LightManager : MonoBehaviour
 		} 
 		catch ( System.Exception e ) 
 		{
-			// After a failed parse lightAnim stays null, and reading its keys below throws.
+			// After a failed parse lightAnim stays null, and the curve below is left without keys.
 			Debug.Log(e);
 		}
 		
@@ -235,6 +235,7 @@ public class LightManager : MonoBehaviour
 
 		// Each key is copied field by field into a new UnityEngine.Keyframe before it is added to
 		// the runtime curve.
+		if ( lightAnim != null )
 		foreach ( Keyframe kf in lightAnim.lerpAnim.keys )
 		{
 			UnityEngine.Keyframe newKey = new UnityEngine.Keyframe();
@@ -342,7 +343,7 @@ public class LightManager : MonoBehaviour
 
 		// A new setup is accepted only if its probe data has the same size as the current one, so
 		// the per-index blend stays in range.
-		if ( primary_id.Length > 0 &&
+		if ( primary_id.Length > 0 && lightSetups.ContainsKey(primary_id) &&
 			primarySetup.GetCoefficientsSize() == lightSetups[primary_id].GetCoefficientsSize() )
 		{
 			primaryID = primary_id;
@@ -353,7 +354,7 @@ public class LightManager : MonoBehaviour
 			Debug.LogWarning("Wrong primary coefficients data !");
 		}
 		
-		if ( secondary_id.Length > 0 &&
+		if ( secondary_id.Length > 0 && lightSetups.ContainsKey(secondary_id) &&
 			secondarySetup.GetCoefficientsSize() == lightSetups[secondary_id].GetCoefficientsSize() )
 		{
 			secondaryID = secondary_id;
