@@ -70,6 +70,7 @@ public class BrateZoGameServices:MonoBehaviourGUI
 		else
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		gpgAchievementsDict = new Dictionary<string,GPGAchievementMetadata>();
@@ -324,14 +325,19 @@ public class BrateZoGameServices:MonoBehaviourGUI
 	{
 		if( isAuthenticated )
 		{
-			List<GPGAchievementMetadata> achievements = PlayGameServices.getAllAchievementMetadata();
+			try {
+				List<GPGAchievementMetadata> achievements = PlayGameServices.getAllAchievementMetadata();
 			
-			if( achievements != null ) {
-				foreach (GPGAchievementMetadata achievement in achievements) {
-					if( achievement.completedSteps > 0 ) {
-						PlayGameServices.incrementAchievement(achievement.achievementId, -achievement.completedSteps);
+				if( achievements != null ) {
+					foreach (GPGAchievementMetadata achievement in achievements) {
+						if( achievement.completedSteps > 0 ) {
+							PlayGameServices.incrementAchievement(achievement.achievementId, -achievement.completedSteps);
+						}
 					}
 				}
+			}
+			catch(System.SystemException e){
+
 			}
 		}
 	}
@@ -471,7 +477,9 @@ public class BrateZoGameServices:MonoBehaviourGUI
 
 				}
 				catch(System.SystemException e){
-					
+					// No callback comes for a request that threw: the chain ends here.
+					requestedLeaderboardIdx = 0;
+					return;
 				}
 
 			}

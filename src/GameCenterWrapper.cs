@@ -369,11 +369,11 @@ public class GameCenterWrapper : MonoBehaviour
 	{
 		if( playerInfo != null )
 		{
-			// The name given when the friend was first added is kept. Only the avatar location is
+			// The name given when the friend was first added is kept. Only the avatar URL is
 			// updated.
 			if( m_vFriends.ContainsKey( playerInfo.playerId ) )
 			{
-				m_vFriends[playerInfo.playerId].avatarPath = playerInfo.avatarUrl;
+				m_vFriends[playerInfo.playerId].avatarUrl = playerInfo.avatarUrl;
 			}
 			else
 			{
@@ -427,11 +427,12 @@ public class GameCenterWrapper : MonoBehaviour
 			yield return null;
 		}
 		
-		// Check if the image has been successfully loaded
-		if( string.IsNullOrEmpty( www.error ) && www.texture && !string.IsNullOrEmpty( strPlayerID ) && m_vFriends.ContainsKey( strPlayerID ) )
+		// Check if the image has been successfully loaded; each read of www.texture makes a new texture
+		Texture2D texture = string.IsNullOrEmpty( www.error ) ? www.texture : null;
+		if( texture && !string.IsNullOrEmpty( strPlayerID ) && m_vFriends.ContainsKey( strPlayerID ) )
 		{
 			// Show an image to our empty comtainer
-			m_vFriends[ strPlayerID ].avatar = www.texture;
+			m_vFriends[ strPlayerID ].avatar = texture;
 				
 			// The file on disk is named after the player id, and avatarPath is switched to it so
 			// GetPlayerPhoto can read it offline later.

@@ -245,9 +245,8 @@ public class GameSettings : MonoBehaviour {
 
 		Time.timeScale = 1;
 		
-		// Singleton: a second copy destroys itself at once, so only the first instance loads saves
-		// and survives scene loads. The cloud handler below is still subscribed before the destroy
-		// takes effect.
+		// Singleton: a second copy destroys itself at once, so only the first instance loads saves,
+		// listens for cloud changes and survives scene loads.
 		if (instance)
 		{
 			DestroyImmediate(gameObject);
@@ -268,8 +267,8 @@ public class GameSettings : MonoBehaviour {
 				Load();
 				RecalcStats();
 			}
+			iCloudPrefsWrapper.AndroidCloudSlot.keyValueStoreDidChangeEvent += EvKeyValueStoreDidChange;
 		}
-		iCloudPrefsWrapper.AndroidCloudSlot.keyValueStoreDidChangeEvent += EvKeyValueStoreDidChange;
 
 		// Always assume that multi-touch is enabled for simpler code
 		Input.multiTouchEnabled = true;

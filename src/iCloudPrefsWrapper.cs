@@ -286,7 +286,7 @@ public class iCloudPrefsWrapper
 	{
 		if( CloudEnabled && iCloudAvailable )
 		{
-			AddData(strKey, fVal.ToString());
+			AddData(strKey, fVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 			
 		else
@@ -344,8 +344,8 @@ public class iCloudPrefsWrapper
 	}
 	
 	/// <summary>
-	/// Uploads and mirrors to PlayerPrefs only when cloud is enabled, signed in, and the slot holds
-	/// data; otherwise it does nothing.
+	/// Mirrors to PlayerPrefs whenever cloud is enabled, and uploads too when signed in; otherwise it
+	/// does nothing.
 	/// </summary>
 	public static void Save()
 	{
@@ -557,11 +557,12 @@ public class iCloudPrefsWrapper
 		
 		public void Save()
 		{
-			if( m_biCloudEnabled && m_bIsLogged && m_vData != null && m_vData.Count > 0 )
+			if( m_biCloudEnabled && m_vData != null )
 			{
 				string strData = Prime31.Json.encode (m_vData);
 				
-				PlayGameServices.saveSnapshot("CanKnockdown3Save", true, Util.GetBytes(strData), "CK3 Save Data", GPGSnapshotConflictPolicy.MostRecentlyModified);
+				if( m_bIsLogged )
+					PlayGameServices.saveSnapshot("CanKnockdown3Save", true, Util.GetBytes(strData), "CK3 Save Data", GPGSnapshotConflictPolicy.MostRecentlyModified);
 				
 				PlayerPrefs.SetString("AndroidCloud" + m_nKey, strData);
 				PlayerPrefs.SetInt("AndroidCloudLength" + m_nKey, m_nDataLength);
@@ -669,18 +670,18 @@ public class iCloudPrefsWrapper
 		
 		public void SetFloat( string strKey, float fVal )
 		{
-			SetString( strKey, fVal.ToString() );
+			SetString( strKey, fVal.ToString(System.Globalization.CultureInfo.InvariantCulture) );
 		}
 		
 		public void AddFloat( string strKey, float fVal )
 		{
-			AddString( strKey, fVal.ToString() );
+			AddString( strKey, fVal.ToString(System.Globalization.CultureInfo.InvariantCulture) );
 		}
 		
 		public float GetFloat( string strKey )
 		{
 			try {
-				return Convert.ToSingle ( m_vData[strKey] as string );
+				return Convert.ToSingle ( m_vData[strKey] as string, System.Globalization.CultureInfo.InvariantCulture );
 			} catch (Exception ex) {
 				Debug.LogError("GetFloat Error " + ex.Message + " dla klucza: " + strKey + " w slocie " + m_nKey);
 				
@@ -690,7 +691,7 @@ public class iCloudPrefsWrapper
 		
 		/// <summary>
 		/// Charges only the difference between new and old value size. If it does not fit, the key
-		/// is removed and the oversize event carries the value-only size.
+		/// is removed and the oversize event carries the size of key and value, as a new entry.
 		/// </summary>
 		public void SetString( string strKey, string strVal)
 		{
@@ -709,7 +710,7 @@ public class iCloudPrefsWrapper
 					RemoveKey( strKey );
 					
 					if( EventNotEnoughSpaceForData != null )
-						EventNotEnoughSpaceForData( strKey, strVal, nDataSize, m_nKey );
+						EventNotEnoughSpaceForData( strKey, strVal, GetDataSize( strKey, strVal ), m_nKey );
 				}
 			} catch (Exception ex) {
 				Debug.LogError("SetString Error " + ex.Message + " dla klucza: " + strKey + " w slocie " + m_nKey);

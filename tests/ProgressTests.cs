@@ -142,6 +142,10 @@ public class ProgressTests : GameTest
 		Settings.SetLevelScore(0, 200);
 		SetStars(0, 1);
 		CloudHolds("lvlSc0101", 100, "lvlSt0101", 3, "lvlSc0102", 700, "unlockedWorld", 2);
+		// a scene holding a second settings object: it goes, and no cloud change reaches it
+		EngineHost.RegisterScene("Settings", () => Scenes.Make("GameSettings").AddComponent<GameSettings>().worlds = Settings.worlds);
+		Application.LoadLevelAdditiveAsync("Settings");
+		Run(0.5f);
 		try
 		{
 			Tap("MenuManager/Menus/Main/Options");
@@ -157,6 +161,19 @@ public class ProgressTests : GameTest
 			string key = SecurePrefs.Encrypt("lvlSc0101");
 			Assert.Equal(SecurePrefs.Encrypt("200"), mirror.GetString(key));
 			Assert.Equal(PlayerPrefs.GetInt("AndroidCloudLength0"), mirror.DataLength);
+
+			// the service's answer in a menu is merged at once
+			CloudHolds("lvlSc0102", 800);
+			PlayGameServices.loadSnapshot("CanKnockdown3Save");
+			Assert.Equal(800, Settings.GetLevelScore(1));
+
+			// signed out, the save still reaches the phone's own copy, which the next start reads
+			BrateZoGameServices.singleton.signOut();
+			Settings.SetLevelScore(2, 300);
+			Tap("MenuManager/Menus/Main/Options");
+			Tap("MenuManager/Menus/Options/Back");
+			Assert.Equal(SecurePrefs.Encrypt("300"), new iCloudPrefsWrapper.AndroidCloudSlot(0).GetString(SecurePrefs.Encrypt("lvlSc0103")));
+			BrateZoGameServices.singleton.Authenticate();
 
 			EnterLevel1();
 			CloudHolds("lvlSc0101", 900);
