@@ -328,6 +328,8 @@ public static class Scenes
 		congrats.worldIcon = congrats.unlockWorld.AddComponent<MeshRenderer>();
 		congrats.unlockWorldNameText = Make("Name", plate.transform).AddComponent<TextMesh>();
 		congrats.unlockEndless = Make("UnlockEndless", plate.transform);
+		congrats.unlockBuyFull = Make("BuyFull", plate.transform);
+		congrats.unlockComingSoon = Make("ComingSoon", plate.transform);
 		congrats.unlockOutOfCredits = Make("OutOfCredits", plate.transform);
 		congrats.unlockOutOfCredits.SetActive(false);
 		Button("Watch", congrats.unlockOutOfCredits.transform, 0f, 1f, ButtonType.Credits);

@@ -40,10 +40,13 @@ public class GuiCongratulations : GuiComponent
 
     protected override void EvFadeIn()
     {
-        // Both panels are hidden first so a panel left active from an earlier showing does not
+        // Every panel is hidden first so a panel left active from an earlier showing does not
         // overlap the one chosen below.
         unlockWorld.SetActive(false);
         unlockEndless.SetActive(false);
+        unlockBuyFull.SetActive(false);
+        unlockOutOfCredits.SetActive(false);
+        unlockComingSoon.SetActive(false);
         MenuManager.instance.menuShadowProjector.SetActive(true);
 
         if (GameStatusSingleplayer.instance.unlockedBuyFull)
@@ -95,15 +98,13 @@ public class GuiCongratulations : GuiComponent
             if (unlockWorldNameText != null)
             {
                 unlockWorldNameText.text = GameSettings.instance.GetFullName(GameStatusSingleplayer.instance.unlockedWorld-1);
-            }
 
-            // This dereferences unlockWorldNameText even though the null check above guards only
-            // the text assignment.
-            LocalizationTextMesh unlockWorldLocalizationTextMesh=unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>();
-            if(unlockWorldLocalizationTextMesh!=null)
-            {
-                unlockWorldLocalizationTextMesh.SetForced(true);
-                unlockWorldLocalizationTextMesh.UpdateCharacterSize();
+                LocalizationTextMesh unlockWorldLocalizationTextMesh=unlockWorldNameText.gameObject.GetComponent<LocalizationTextMesh>();
+                if(unlockWorldLocalizationTextMesh!=null)
+                {
+                    unlockWorldLocalizationTextMesh.SetForced(true);
+                    unlockWorldLocalizationTextMesh.UpdateCharacterSize();
+                }
             }
 
         }

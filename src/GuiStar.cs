@@ -242,6 +242,10 @@ public class GuiStar : MonoBehaviour
             {
                 Off.SetActive(true);
             }
+            if (Glow)
+            {
+                Glow.enabled = false;
+            }
         }
     }
 }

@@ -445,6 +445,8 @@ public class MenuManager : MonoBehaviour
 	
 	void Enabled()
 	{
+		instance = this;
+
 		if (isGame && GameStatusSingleplayer.gameMode == GameMode.Classic)
 		{
 			GameCenterWrapper.EventUpdateScoreToBeat += EvUpdateScoreToBeat;
@@ -1203,6 +1205,7 @@ public class MenuManager : MonoBehaviour
             RegisterQueryPurchasesEvents();
             if (IDGoogleIABEventListener.singleton.restorePurchases() == false)
             {
+                UnregisterQueryPurchasesEvents();
                 EnableInput(true);
             }
         }
@@ -2522,7 +2525,7 @@ public class MenuManager : MonoBehaviour
 
 		float timeout = 3.0f;
 		float delta_time = 0.2f;
-		while (timeout > 0.0f)
+		while (saved && timeout > 0.0f)
 		{
 			yield return new WaitForSeconds(delta_time);
 			timeout -= delta_time;

@@ -108,14 +108,13 @@ public class MenuObject : MonoBehaviour
 	
 	public void ShowPlates( bool show )
 	{
-		// Every plate is turned on whatever the value of show.
 		foreach( GameObject plate in pivots )
 		{
 			if( plate )
 			{
-				if( !plate.activeSelf	)
+				if( plate.activeSelf != show )
 				{
-					plate.SetActive(true);
+					plate.SetActive(show);
 				}
 			}
 		}

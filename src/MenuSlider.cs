@@ -96,7 +96,7 @@ public class MenuSlider : GuiComponent {
 				grabPoint = hit.point;
 				// Slot the camera sits in at grab time; later snapping may move at most one slot
 				// away from it. With step 10 and camera 23 units right of start, this is slot 2.
-				activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - startPosition.x) / step);
+				activeSlot = Mathf.RoundToInt((guiCamera.transform.position.x - localMenu.GetOffset().x - startPosition.x) / step);
 				speed = Vector2.zero;
 				grabbed = true;
 			}
@@ -311,7 +311,7 @@ public class MenuSlider : GuiComponent {
 		ActivateSlide(false);
 		selectedSlot = -1;
 		// Target is synced to the camera so the next fade-in does not animate from a stale spot.
-		targetPosition.x = guiCamera.transform.position.x;
+		targetPosition.x = guiCamera.transform.position.x - localMenu.GetOffset().x;
 	}
 
 	/// <summary>

@@ -49,8 +49,8 @@ public class ProgressBar : MonoBehaviour
 	
 	public void SetValue(float fVal)
 	{
-			// Values are clamped to 0..1, and 0 gives an infinite scale in Update.
-			m_fTargetValue = Mathf.Clamp01(fVal);
+			// Values are clamped to the starting value..1, since Update divides by the value.
+			m_fTargetValue = Mathf.Clamp(fVal, 0.001f, 1.0f);
 	}
 	
 	void EvGameLaunched()

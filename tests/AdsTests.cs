@@ -44,6 +44,13 @@ public class AdsTests : GameTest, IDisposable
 		Assert.Equal(0, CreditsManager.singleton.credits);
 		Assert.True(WatchAdOnPlate());
 		Assert.Equal(10, CreditsManager.singleton.credits);
+
+		// shown again for a world unlock, on a plate without the world's name text: the world panel shows alone
+		GameStatusSingleplayer.instance.unlockedWorld = 2;
+		m_plate.unlockWorldNameText = null;
+		MenuManager.instance.congratulationsMenu.FireFadeInEvent();
+		Assert.True(m_plate.unlockWorld.activeSelf);
+		Assert.False(m_plate.unlockOutOfCredits.activeSelf);
 	}
 
 	[Fact]
