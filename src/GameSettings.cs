@@ -204,7 +204,7 @@ public class GameSettings : MonoBehaviour {
 		float width = Screen.width;
 		float height = Screen.height;
 		float dpi = Screen.dpi;
-		GameSettings.aspectRatio = (float)width / height;
+		GameSettings.aspectRatio = width / height;
 
 		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
@@ -1095,7 +1095,7 @@ public class GameSettings : MonoBehaviour {
 			// The stat setter writes to storage only when the value changes.
 			statsCansKnocked = Achievements.instance.CansKnocked;
 
-			if((bool)GameCenterWrapper.instance) {
+			if(GameCenterWrapper.instance) {
 				GameCenterWrapper.instance.reportScore(statsCansKnocked, gameIDPrefix +"CansKnocked");
 				if(GameStatusSingleplayer.gameMode == GameMode.Classic)
 				{

@@ -90,9 +90,7 @@ public class MenuInfo: GuiComponent
 	public void UpdateToBeatPhoto(string id)
 	{
 		Texture2D texture = GameCenterWrapper.instance.GetPlayerPhoto(id);
-		// Double negation uses Unity's bool conversion, which is false for destroyed textures as
-		// well as null.
-		if (!!texture)
+		if (texture)
 		{
 			scoreToBeatAvatar.material.mainTexture = texture;
 		}

@@ -638,7 +638,7 @@ public class MenuManager : MonoBehaviour
 						CameraControl.instance.StartBlur(-2.5f);
 					}
 					
-					SwitchToMenu(((MenuObject)ballSelector.previousMenu).GetComponent<MenuObject>());
+					SwitchToMenu(ballSelector.previousMenu.GetComponent<MenuObject>());
 				}
 				else if (Input.GetKeyUp(KeyCode.Escape) && currentMenu && currentMenu.backButton)
 				{	// pass Esc to back button
@@ -1338,7 +1338,7 @@ public class MenuManager : MonoBehaviour
 		{
 			EnableInput(false);
 			currentMenu.FireFadeOutEvent();
-			currentMenu = currentMenu.previousMenu as MenuObject;
+			currentMenu = currentMenu.previousMenu;
 			
 			button.Hide();
 			CameraControl.instance.StartBlur(-2.0f);
@@ -1349,7 +1349,7 @@ public class MenuManager : MonoBehaviour
 		{
 			EnableInput(false);
 			currentMenu.FireFadeOutEvent();
-			currentMenu = currentMenu.previousMenu as MenuObject;
+			currentMenu = currentMenu.previousMenu;
 			
 			button.Hide();
             instance.guiCamera.camera.depth = 10.0f;
@@ -1370,7 +1370,7 @@ public class MenuManager : MonoBehaviour
             }
                 
 			currentMenu.FireFadeOutEvent();
-			currentMenu = currentMenu.previousMenu as MenuObject;
+			currentMenu = currentMenu.previousMenu;
 			
 			button.Hide();
             instance.guiCamera.camera.depth = 10.0f;
@@ -1540,7 +1540,7 @@ public class MenuManager : MonoBehaviour
 			EnableInput(false);
 			
 			currentMenu.FireFadeOutEvent();
-			currentMenu = currentMenu.previousMenu as MenuObject;
+			currentMenu = currentMenu.previousMenu;
 			
 			button.Hide();
             
@@ -1553,7 +1553,7 @@ public class MenuManager : MonoBehaviour
 			EnableInput(false);
 			
 			currentMenu.FireFadeOutEvent();
-			currentMenu = currentMenu.previousMenu as MenuObject;
+			currentMenu = currentMenu.previousMenu;
 			button.Hide();
 			instance.guiCamera.camera.depth = 10.0f;
 			cameraFX.EnableAudioFade(true);
@@ -1618,7 +1618,7 @@ public class MenuManager : MonoBehaviour
 			
 			CameraControl.instance.StartBlur(-2.5f);
 			
-			SwitchToMenu(((MenuObject)ballSelector.previousMenu).GetComponent<MenuObject>());
+			SwitchToMenu(ballSelector.previousMenu.GetComponent<MenuObject>());
 		}
 		
 	}

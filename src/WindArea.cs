@@ -56,7 +56,7 @@ public class WindArea : MonoBehaviour
 		{
 			foreach ( DynamicObject dObj in dynamicObjects )
 			{
-				if ( dObj && dObj != null && dObj && dObj.rigidbody != null )
+				if ( dObj && dObj != null && dObj.rigidbody != null )
 				{
 					// The impulse grows with the object's own speed, so an object at rest gets no
 					// push from the wind.
@@ -102,7 +102,7 @@ public class WindArea : MonoBehaviour
 		{
 			// Objects are matched by their rigidbody; removal is safe only because the loop breaks
 			// right after.
-			if ( dObj && dObj && dObj.rigidbody == other.rigidbody )
+			if ( dObj && dObj.rigidbody == other.rigidbody )
 			{
 				dynamicObjects.Remove(dObj);
 				break;
