@@ -730,8 +730,7 @@ public class GameSettings : MonoBehaviour {
 
 	public string GetFullNameID(int idx)
 	{
-		string retVal = worlds[Mathf.Clamp(idx,0,worlds.Length)].fullNameID;
-		return retVal;
+		return worlds[Mathf.Clamp(idx,0,worlds.Length)].fullNameID;
 	}
 
 	public string GetFullName(int idx)
@@ -784,8 +783,7 @@ public class GameSettings : MonoBehaviour {
 
 	public Texture2D GetMarketingAvatarTexture(int world){
 		int maxVal = Mathf.Clamp(world,0,marketingAvatars.Length - 1);
-		Texture2D tex = (Texture2D)Resources.Load("Marketing/" + marketingAvatars[maxVal].avatarPath);
-		return tex;
+		return (Texture2D)Resources.Load("Marketing/" + marketingAvatars[maxVal].avatarPath);
 	}
 	public static string GetLevelSaveName(string world, int level)
 	{

@@ -59,8 +59,7 @@ public class IDAdsAdapter_Vungle : IDAdsAdapter
 	/// </summary>
 	public override bool IsRewardedVideoReady( string location="" )
 	{
-		bool bHasVideo = Vungle.isAdvertAvailable();
-		return bHasVideo;
+		return Vungle.isAdvertAvailable();
 	}
 	
 	public override bool ShowRewardedVideo( string location="" )

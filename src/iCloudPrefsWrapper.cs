@@ -220,8 +220,7 @@ public class iCloudPrefsWrapper
 	/// </summary>
 	static int GetDataSize(string strData)
 	{
-		int nStringLen = strData.Length;
-		return StringExtraSize(strData) + nStringLen;
+		return StringExtraSize(strData) + strData.Length;
 	}
 	
 	
@@ -769,8 +768,7 @@ public class iCloudPrefsWrapper
 		public string GetString( string strKey  )
 		{
 			try {
-				string strReturn = m_vData[strKey] as string;
-				return strReturn;
+				return m_vData[strKey] as string;
 			} catch (Exception ex) {
 				Debug.LogError("GetString Error " + ex.Message + " dla klucza: " + strKey + " w slocie " + m_nKey);
 				return string.Empty;
