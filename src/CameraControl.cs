@@ -53,7 +53,7 @@ public class CameraControl : MonoBehaviour
         // The size worked out from the screen and dpi is overwritten here: the capture is always
         // 512x512 and the blur 256x256.
         width = height = 512;
-        int blurMultiplier = 256;
+        int blurSize = 256;
 
         renderTexture = new RenderTexture(width, height, 16, QualityManager.renderTextureDefaultFormat);
         renderTexture.useMipMap = false;
@@ -61,7 +61,7 @@ public class CameraControl : MonoBehaviour
         renderTexture.isPowerOfTwo = true;
         renderTexture.Create();
         m_ScreenShotTexture = new Texture2D(width, width);
-        m_ScreenShotBluredTexture = new Texture2D(blurMultiplier, blurMultiplier);
+        m_ScreenShotBluredTexture = new Texture2D(blurSize, blurSize);
 
         blendMaterial.SetTexture("_TextureA", m_ScreenShotTexture);
         blendMaterial.SetTexture("_TextureB", m_ScreenShotBluredTexture);

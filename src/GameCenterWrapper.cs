@@ -282,8 +282,8 @@ public class GameCenterWrapper : MonoBehaviour
 		bool result = false;
 		if(score != 0)
 		{
-			int z = UnityEngine.PlayerPrefs.GetInt( "Challenge_" + boardName , 0);
-			if( z >= score)
+			int challengedScore = UnityEngine.PlayerPrefs.GetInt( "Challenge_" + boardName , 0);
+			if( challengedScore >= score)
 			{
 				result = true;
 			}else{
@@ -486,11 +486,11 @@ public class GameCenterWrapper : MonoBehaviour
 		BrateZoGameServices.singleton.postScore(GameSettings.instance.statsCansKnocked, GameSettings.gameIDPrefix + "CansKnocked");
 		for( int i = 0; i < GameSettings.instance.maxWorlds; ++ i )
 		{
-			int x = GameSettings.instance.GetWorldScoreClassic( i );
-			if (x > 0)
+			int classicScore = GameSettings.instance.GetWorldScoreClassic( i );
+			if (classicScore > 0)
 			{
 				string boardName = GameStatusSingleplayer.GetBoardName( i + 1 );
-				BrateZoGameServices.singleton.postScore( x, boardName );
+				BrateZoGameServices.singleton.postScore( classicScore, boardName );
 			}
 		}
 		// eof unreported

@@ -777,13 +777,13 @@ public class GameSettings : MonoBehaviour {
 	}
 
 	public MarketingAvatar GetMarketingAvatar(int world){
-		int maxVal = Mathf.Clamp(world,0,marketingAvatars.Length - 1);
-		return marketingAvatars[maxVal];
+		int index = Mathf.Clamp(world,0,marketingAvatars.Length - 1);
+		return marketingAvatars[index];
 	}
 
 	public Texture2D GetMarketingAvatarTexture(int world){
-		int maxVal = Mathf.Clamp(world,0,marketingAvatars.Length - 1);
-		return (Texture2D)Resources.Load("Marketing/" + marketingAvatars[maxVal].avatarPath);
+		int index = Mathf.Clamp(world,0,marketingAvatars.Length - 1);
+		return (Texture2D)Resources.Load("Marketing/" + marketingAvatars[index].avatarPath);
 	}
 	public static string GetLevelSaveName(string world, int level)
 	{

@@ -378,11 +378,11 @@ public class MenuSlider : GuiComponent {
 	/// <summary>
 	/// Looks up a world by its first button's value; returns null when none matches.
 	/// </summary>
-	private MenuWorld GetWorld(int slot) {
+	private MenuWorld GetWorld(int worldId) {
 		MenuWorld result = null;
 
 		foreach(MenuWorld world in worldList) {
-			if(world.buttons[0].intValue == slot) {
+			if(world.buttons[0].intValue == worldId) {
 				result = world;
 				break;
 			}

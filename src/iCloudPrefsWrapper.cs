@@ -195,18 +195,18 @@ public class iCloudPrefsWrapper
 	static int StringExtraSize( string strString )
 	{
 		int nExtraSpace = 0;
-		int nCharSize = 0;
+		int nCharCode = 0;
 		for(int nChar = 0; nChar < strString.Length; ++nChar)
 		{
-			nCharSize = (int)strString[nChar];
+			nCharCode = (int)strString[nChar];
 			
-			if( nCharSize <= 7 || nCharSize == 11 || (nCharSize >= 14 && nCharSize <= 31) || nCharSize >= 127 )
+			if( nCharCode <= 7 || nCharCode == 11 || (nCharCode >= 14 && nCharCode <= 31) || nCharCode >= 127 )
 				nExtraSpace += 6;
 			
-			else if( (nCharSize >= 8 && nCharSize <= 10) || (nCharSize >= 12 && nCharSize <= 13) || nCharSize == 134 )
+			else if( (nCharCode >= 8 && nCharCode <= 10) || (nCharCode >= 12 && nCharCode <= 13) || nCharCode == 134 )
 				nExtraSpace += 2;
 			
-			else if( nCharSize == 34 || nCharSize == 92 )
+			else if( nCharCode == 34 || nCharCode == 92 )
 				nExtraSpace += 3;
 				
 				
