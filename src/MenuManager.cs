@@ -2520,7 +2520,6 @@ public class MenuManager : MonoBehaviour
 		{
 			saved = false;
 			Debug.LogError(e);
-			EtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "Could not save picture!", new string[] {"OK"});
 		}
 
 		float timeout = 3.0f;

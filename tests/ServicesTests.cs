@@ -84,6 +84,13 @@ public class ServicesTests : GameTest
 		EnterLevel1();
 		Program.ThrowBalls(true);
 		TextWriter console = Console.Out;
+		StringWriter failed = new StringWriter();
+		string picture = Path.Combine(Application.persistentDataPath, "CK3_score.jpg");
+		Directory.CreateDirectory(picture);
+		Console.SetOut(failed);
+		try { Tap("GUI/Menus/Success/Share"); }
+		finally { Console.SetOut(console); Directory.Delete(picture); }
+		Assert.Equal(2, failed.ToString().Split("Could not save picture").Length);
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
 		try { Tap("GUI/Menus/Success/Share"); }
