@@ -96,7 +96,7 @@ public class ServicesTests : GameTest
 		try { Tap("GUI/Menus/Success/Share"); }
 		finally { Console.SetOut(console); }
 
-		byte[] jpeg = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "CK3_score.jpg"));
+		byte[] jpeg = File.ReadAllBytes(picture);
 		Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpeg[0], jpeg[1] });
 		Assert.DoesNotContain("Could not save picture", log.ToString());
 		Assert.Contains("[Progress] hidden", log.ToString());
